@@ -29,6 +29,25 @@ namespace valsatro
     /// A plain value type, so copies are independent and a default instance holds zero for every
     /// figure.
     /// </summary>
+    /// <summary>
+    /// Valued by the game's HUD colour indexes.
+    /// </summary>
+    public enum HudColour
+    {
+        RED = 6,
+        MICHAEL = 143,
+        FRANKLIN = 144,
+        TREVOR = 145,
+        OBJECTIVE_ROUTE = 156
+    };
+
+    /// <summary>
+    /// Order sets each member's integer value, which indexes the per-character arrays.
+    /// </summary>
+    public enum CurrentPlayerType { Michael, Franklin, Trevor, Other };
+
+    public enum PlayAnimationFlags { };
+
     public struct VehicleStats
     {
         public float TopSpeed;

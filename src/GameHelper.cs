@@ -5,7 +5,6 @@ using System.Linq;
 using GTA;
 using GTA.Native;
 using GTA.Math;
-using GTANative;
 using System.Xml.Serialization;
 using System.IO;
 

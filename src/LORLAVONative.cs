@@ -257,6 +257,10 @@ namespace valsatro
         {
             return Function.Call<bool>(Hash.IS_CONTROL_JUST_PRESSED, 0, index);
         }
+        public static bool IsControlActionJustPressed(GTA.Control control)
+        {
+            return IsControlActionJustPressed((int)control);
+        }
         public static bool IsDisabledControlActionJustPressed(int index)
         {
             return Function.Call<bool>(Hash.IS_DISABLED_CONTROL_JUST_PRESSED, 0, index);

@@ -7,8 +7,6 @@ using valsatro.GUI;
 
 
 
-using Screen = valsatro.GUI.Screen;
-using Control = valsatro.GUI.Control;
 using System.Drawing;
 
 using Task = System.Threading.Tasks.Task;

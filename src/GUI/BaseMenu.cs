@@ -4,7 +4,6 @@ using System.Linq;
 using GTA.Native;
 using GTA;
 using GTA.Math;
-using GTANative;
 using System.Collections.Generic;
 
 namespace valsatro.GUI

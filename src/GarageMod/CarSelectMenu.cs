@@ -33,15 +33,15 @@ namespace valsatro.GarageMod
 			{
 				int index = (int)GetSelectedMenuItem().UserData;
 
-				// Engines of all active spawned vehicles stop first, so only the highlighted one
+				// Engines of all parked spawned vehicles stop first, so only the highlighted one
 				// runs.
 				for(int i = 0; i < _garage.SpawnedVehicles.Length; i++)
 				{
-					if(_garage.SpawnedVehicles[i] != null && _garage.SpawnedVehicles[i].Handle != null && _garage.SpawnedVehicles[i].Handle.Exists() && _garage.SpawnedVehicles[i].State == GarageSpawnedVehicleState.Active)
+					if(_garage.SpawnedVehicles[i] != null && _garage.SpawnedVehicles[i].Handle != null && _garage.SpawnedVehicles[i].Handle.Exists() && _garage.SpawnedVehicles[i].State == GarageSpawnedVehicleState.InGarage)
 						_garage.SpawnedVehicles[i].Handle.EngineRunning = false;
 				}
 
-				if (_garage.SpawnedVehicles[index] != null && _garage.SpawnedVehicles[index].Handle != null && _garage.SpawnedVehicles[index].Handle.Exists() && _garage.SpawnedVehicles[index].State == GarageSpawnedVehicleState.Active)
+				if (_garage.SpawnedVehicles[index] != null && _garage.SpawnedVehicles[index].Handle != null && _garage.SpawnedVehicles[index].Handle.Exists() && _garage.SpawnedVehicles[index].State == GarageSpawnedVehicleState.InGarage)
 				{
 					_garage.SpawnedVehicles[index].Handle.EngineRunning = true;
 					ModShopMainMenu.SetDefaultVehicleCameraView(_garage.SpawnedVehicles[index].Handle);

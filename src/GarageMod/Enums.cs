@@ -9,7 +9,8 @@ namespace valsatro.GarageMod
     public enum GarageSpawnedVehicleState
     {
         InGarage = 0,
-        Active = 1
+        Active = 1,
+        Destroyed = 2
     }
 
     /// <summary>

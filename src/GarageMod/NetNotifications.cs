@@ -57,6 +57,12 @@ namespace valsatro.GarageMod
                 ScriptSettings.Instance.SetBoolean("use_net_notifications", true);
             }
 
+            if (!ScriptSettings.Instance.Exists("net_notifications_url"))
+            {
+                ScriptSettings.Instance.SetValue("net_notifications_url", NotificationServerURL);
+            }
+            NotificationServerURL = ScriptSettings.Instance.GetValue("net_notifications_url");
+
             if (ScriptSettings.Instance.GetBoolean("use_net_notifications") == true)
             {
                 RequestNetNotifications(NetRequestType.GameStart);
@@ -130,7 +136,7 @@ namespace valsatro.GarageMod
         {
             try
             {
-                List<NetMessage> nlist = SimpleJson.SimpleJson.DeserializeObject<List<NetMessage>>(json);
+                List<NetMessage> nlist = SimpleJson.DeserializeObject<List<NetMessage>>(json);
                 foreach (NetMessage n in nlist)
                 {
                     foreach(string st in n.extra_txd)
@@ -208,7 +214,7 @@ namespace valsatro.GarageMod
                 if (MSettings.session_id == 0)
                 {
                     data = Encoding.Default.GetString(wc.DownloadData(NotificationServerURL + "?version=" + ConstVars.CurrentVersion + "&request=" + 69));
-                    MSettings = SimpleJson.SimpleJson.DeserializeObject<NetSettings>(data);
+                    MSettings = SimpleJson.DeserializeObject<NetSettings>(data);
                 }
             }
             catch (System.Exception e)

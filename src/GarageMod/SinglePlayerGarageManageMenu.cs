@@ -45,10 +45,10 @@ namespace valsatro.GarageMod
 
                 carSelect.OnSelectVehicle += (object sender, EventArgs e) =>
                 {
-                    // Only a spawned, active vehicle can be modded; any other selection does
+                    // Only a vehicle parked in this garage can be modded; any other selection does
                     // nothing.
                     if (_garage.SpawnedVehicles[carSelect.SelectedVehicleIndex].Handle.Exists() &&
-                        _garage.SpawnedVehicles[carSelect.SelectedVehicleIndex].State == GarageSpawnedVehicleState.Active)
+                        _garage.SpawnedVehicles[carSelect.SelectedVehicleIndex].State == GarageSpawnedVehicleState.InGarage)
                     {
                         BaseMenu modMenu = new ModShopMainMenu(_garage.SpawnedVehicles[carSelect.SelectedVehicleIndex].Handle);
                         modMenu.OnMenuClose += (object modm, EventArgs modme) =>

@@ -38,7 +38,9 @@ namespace valsatro.GarageMod
             }
 
             // A value that fails to parse leaves MechanicKey set to its default.
-            Enum.TryParse<Keys>(ScriptSettings.Instance.GetValue("open_mechanic_menu_key"), true, out MechanicKey);
+            Keys settingKey;
+            if (Enum.TryParse<Keys>(ScriptSettings.Instance.GetValue("open_mechanic_menu_key"), true, out settingKey))
+                MechanicKey = settingKey;
 
             ScriptSettings.Instance.SaveSettings();
         }
@@ -93,13 +95,12 @@ namespace valsatro.GarageMod
                 {
                     for (int i = 0; i < p.Layout_Inside.VehicleSlots.Count; i++)
                     {
-                        // Every live spawned vehicle is deleted and marked as back in the garage;
-                        // the method always returns false.
+                        // Every live spawned vehicle is deleted and its entry cleared, so the car is
+                        // back in its garage; the method always returns false.
                         if (p.SpawnedVehicles[i] != null && p.SpawnedVehicles[i].Handle != null)
                         {
-                            p.SpawnedVehicles[i].State = GarageSpawnedVehicleState.InGarage;
                             p.SpawnedVehicles[i].Handle.Delete();
-                            p.SpawnedVehicles[i].Handle = null;
+                            p.SpawnedVehicles[i] = null;
                         }
                     }
                 }
@@ -227,10 +228,10 @@ namespace valsatro.GarageMod
                                 p.SpawnedVehicles[i].Handle.MarkAsNoLongerNeeded();
                                 // A zero handle means the vehicle has no blip, so removal is
                                 // skipped.
-                                Blip b = new Blip(Function.Call<int>(Hash.GET_BLIP_FROM_ENTITY, p.SpawnedVehicles[i].Handle));
-                                if (b.Handle != 0)
+                                Blip vehicleBlip = new Blip(Function.Call<int>(Hash.GET_BLIP_FROM_ENTITY, p.SpawnedVehicles[i].Handle));
+                                if (vehicleBlip.Handle != 0)
                                 {
-                                    b.Remove();
+                                    vehicleBlip.Remove();
                                 }
                                 p.SpawnedVehicles[i] = null;
                                 #endregion
