@@ -9,6 +9,7 @@ namespace Host
     {
         static void Main()
         {
+            GTA.Engine.RealTime = true;
             ScriptHost host = new ScriptHost(Console.Out);
             host.LoadScripts(Directory.GetCurrentDirectory());
 

@@ -16,6 +16,12 @@ namespace GTA
         public const int FrameLength = 33;
 
         public static TextWriter Out = Console.Out;
+        /// <summary>
+        /// Frames take their real length, as in the game, so that other threads' work (a web
+        /// request) lands among them as it would there.
+        /// </summary>
+        public static bool RealTime;
+        static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
         public static readonly Random Random = new Random();
         public static readonly List<Script> Scripts = new List<Script>();
         public static Action FrameEnded;
@@ -37,7 +43,6 @@ namespace GTA
         public static readonly Queue<string> UserInput = new Queue<string>();
 
         public static readonly List<string> TextParts = new List<string>();
-        public static System.Drawing.Color TextColor = System.Drawing.Color.White;
         public static List<string> Lines = new List<string>();
         public static bool HighlightNext;
         public static string NotificationTitle = "";
@@ -58,6 +63,7 @@ namespace GTA
         /// </summary>
         public static void RunFrame()
         {
+            long frameEnd = clock.ElapsedMilliseconds + FrameLength;
             GameTime += FrameLength;
             DayTime = TimeSpan.FromMilliseconds((DayTime.TotalMilliseconds + FrameLength) % TimeSpan.FromDays(1).TotalMilliseconds);
             Lines = new List<string>();
@@ -80,6 +86,7 @@ namespace GTA
             }
             PressedKey = Keys.None;
             if (FrameEnded != null) FrameEnded();
+            while (RealTime && clock.ElapsedMilliseconds < frameEnd) System.Threading.Thread.Sleep(1);
         }
 
         public static void Wait(int ms)

@@ -1,5 +1,6 @@
 // Stand-in for the game's ScriptHookVDotNet API (GTA.Native): the natives the mod calls by name.
-// Named members need no particular values; the mod also casts raw native hashes, which Natives.cs knows.
+// Named members need no particular values. The raw hashes the mod casts give the default answer,
+// but for the notification title (see Natives.cs).
 namespace GTA.Native
 {
     public enum Hash : ulong

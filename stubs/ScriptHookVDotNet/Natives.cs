@@ -31,9 +31,6 @@ namespace GTA.Native
                 case Hash.ADD_TEXT_COMPONENT_SUBSTRING_PLAYER_NAME:
                     Engine.TextParts.Add(S(a, 0));
                     return null;
-                case Hash._SET_TEXT_COLOUR:
-                    Engine.TextColor = Color.FromArgb(I(a, 3), I(a, 0), I(a, 1), I(a, 2));
-                    return null;
                 case Hash._DRAW_TEXT:
                     Engine.DrawText(Engine.CollectText());
                     return null;

@@ -70,17 +70,40 @@ namespace SinglePlayerGarage.Tests
             return output.ToString().Substring(start);
         }
 
+        /// <summary>
+        /// Runs frames, giving other threads time, until the condition holds (at most 20000 frames).
+        /// </summary>
+        public void WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 2000 && !condition(); i++)
+            {
+                Do("wait 10");
+                System.Threading.Thread.Sleep(2);
+            }
+            Xunit.Assert.True(condition());
+        }
+
+        /// <summary>
+        /// Presses a control that many times, a frame apart, so each counts as a press of its own.
+        /// </summary>
+        public static string[] Repeat(string control, int times)
+        {
+            return Enumerable.Repeat(new[] { "press " + control, "wait 1" }, times).SelectMany(c => c).ToArray();
+        }
+
         public static string Setting(string key)
         {
             return XDocument.Load("SPG.ini").Descendants("ScriptSettingsOption").Where(o => (string)o.Element("Key") == key).Select(o => (string)o.Element("Value")).SingleOrDefault();
         }
 
         /// <summary>
-        /// A vehicle save as the mod writes it, with the fields left out at their defaults.
+        /// A vehicle save as the mod writes it for a stock car: no mods, the other fields left out
+        /// at their defaults.
         /// </summary>
         public static void WriteVehicleSave(string garage, int slot, string model, string plate)
         {
-            new XElement("SavedVehicle", new XElement("VehicleHash", (int)new Model(model).Hash), new XElement("NumberPlate", plate))
+            new XElement("SavedVehicle", new XElement("VehicleHash", new Model(model).Hash), new XElement("NumberPlate", plate),
+                new XElement("Mods", Enumerable.Range(0, 32).Select(i => new XElement("int", -1))))
                 .Save(Path.Combine(garage, "vehicle_" + slot.ToString("D3") + ".xml"));
         }
 
