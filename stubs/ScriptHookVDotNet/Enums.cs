@@ -86,16 +86,11 @@ namespace GTA
 
     public enum BlipColor
     {
-        White = 0,
-        Red = 1,
-        Green = 2,
-        Blue = 3,
         Yellow = 5
     }
 
     public enum BlipSprite
     {
-        Standard = 1,
         PersonalVehicleCar = 225
     }
 
@@ -117,6 +112,5 @@ namespace GTA
 
     public enum Font
     {
-        ChaletLondon = 0
     }
 }
