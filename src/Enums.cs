@@ -26,10 +26,6 @@ namespace valsatro
     };
 
     /// <summary>
-    /// A plain value type, so copies are independent and a default instance holds zero for every
-    /// figure.
-    /// </summary>
-    /// <summary>
     /// Valued by the game's HUD colour indexes.
     /// </summary>
     public enum HudColour
@@ -48,6 +44,10 @@ namespace valsatro
 
     public enum PlayAnimationFlags { };
 
+    /// <summary>
+    /// A plain value type, so copies are independent and a default instance holds zero for every
+    /// figure.
+    /// </summary>
     public struct VehicleStats
     {
         public float TopSpeed;
