@@ -28,6 +28,11 @@ namespace SinglePlayerGarage.Tests
         /// </summary>
         public static readonly string[] QuietSettings = { "use_net_notifications=False", "net_notifications_url=http://127.0.0.1:9/" };
 
+        /// <summary>
+        /// Walks to the entry and picks the first owned garage: on foot it enters, in a car it stores it.
+        /// </summary>
+        public static readonly string[] EnterGarage = { Entry, "press Talk", "wait 1", "press PhoneSelect" };
+
         readonly StringWriter output = new StringWriter();
         ScriptHost host;
 
@@ -48,6 +53,16 @@ namespace SinglePlayerGarage.Tests
             {
                 new XElement("UserSaveData", new XElement("PurchasedProperties", ownedGarages.Select(id => new XElement("string", id)))).Save("SPG_UserData.sav");
             }
+        }
+
+        /// <summary>
+        /// Garage B owned, with a stock Adder (plate OLDCAR1) stored in its first slot, started.
+        /// </summary>
+        public static GameSession WithStoredCar(string[] settings = null)
+        {
+            var game = new GameSession(settings, GarageBId);
+            WriteVehicleSave(GarageB, 0, "adder", "OLDCAR1");
+            return game.Start();
         }
 
         /// <summary>

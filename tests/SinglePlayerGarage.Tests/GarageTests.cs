@@ -14,7 +14,6 @@ namespace SinglePlayerGarage.Tests
     {
         static readonly Vector3 InsideSpawn = new Vector3(228.0f, -1003.7f, -99.0f);
         static readonly Vector3 OutsideSpawn = new Vector3(-795.3792f, 299.9066f, 85.7557f);
-        static readonly string[] EnterGarage = { GameSession.Entry, "press Talk", "wait 1", "press PhoneSelect" };
 
         static Vehicle Car(string plate)
         {
@@ -121,7 +120,7 @@ namespace SinglePlayerGarage.Tests
                 car.CustomPrimaryColor = Color.FromArgb(10, 200, 30);
                 car.AddBlip();
 
-                game.Do(EnterGarage);
+                game.Do(GameSession.EnterGarage);
                 XElement save = XElement.Load(Path.Combine(GameSession.GarageB, "vehicle_000.xml"));
                 Assert.Equal(new Model("adder").Hash, (int)save.Element("VehicleHash"));
                 Assert.Equal(car.NumberPlate, (string)save.Element("NumberPlate"));
@@ -133,7 +132,7 @@ namespace SinglePlayerGarage.Tests
                 Assert.True(Game.Player.Character.Position.DistanceTo(InsideSpawn) < 30f);
 
                 game.Do(GameSession.Exit, "press Talk");
-                game.Do(EnterGarage);
+                game.Do(GameSession.EnterGarage);
                 Vehicle back = Car(car.NumberPlate);
                 Assert.NotSame(car, back);
                 Assert.Equal(2, Function.Call<int>(Hash.GET_VEHICLE_MOD, back, 16));
@@ -149,7 +148,7 @@ namespace SinglePlayerGarage.Tests
                 var game = new GameSession(null, GameSession.GarageBId);
                 for (int slot = 0; slot < 10; slot++) GameSession.WriteVehicleSave(GameSession.GarageB, slot, "banshee", "FULL" + slot);
                 game.Start().Do("spawn Adder");
-                game.Do(EnterGarage);
+                game.Do(GameSession.EnterGarage);
                 game.Do("wait 1");
                 Assert.Contains("  Sorry, that Garage is full", Engine.Lines);
                 Assert.True(Game.Player.Character.IsInVehicle());
@@ -162,9 +161,8 @@ namespace SinglePlayerGarage.Tests
         {
             Sandbox.Run(() =>
             {
-                var game = new GameSession(null, GameSession.GarageBId);
-                GameSession.WriteVehicleSave(GameSession.GarageB, 0, "adder", "OLDCAR1");
-                game.Start().Do(EnterGarage);
+                var game = GameSession.WithStoredCar();
+                game.Do(GameSession.EnterGarage);
                 Assert.NotNull(Car("OLDCAR1"));
 
                 Assert.Contains("help: Press ~INPUT_CONTEXT~ to leave your Garage", game.Do(GameSession.Exit));
@@ -179,9 +177,8 @@ namespace SinglePlayerGarage.Tests
         {
             Sandbox.Run(() =>
             {
-                var game = new GameSession(null, GameSession.GarageBId);
-                GameSession.WriteVehicleSave(GameSession.GarageB, 0, "adder", "OLDCAR1");
-                game.Start().Do(EnterGarage);
+                var game = GameSession.WithStoredCar();
+                game.Do(GameSession.EnterGarage);
                 game.Do("enter", "speed 5", "wait 1");
 
                 Vehicle car = Car("OLDCAR1");
@@ -201,7 +198,7 @@ namespace SinglePlayerGarage.Tests
             Sandbox.Run(() =>
             {
                 var game = new GameSession(null, GameSession.GarageBId).Start();
-                game.Do(EnterGarage);
+                game.Do(GameSession.EnterGarage);
                 game.Do(GameSession.Manage, "wait 1");
                 Assert.Equal(new[] { "> Mod Vehicle", "  Remove Vehicle", "  Garage" }, Engine.Lines.Take(3));
                 Assert.Equal(new Vector3(228f, -975f, -96.5f), Engine.RenderingCamera.Position);
@@ -216,7 +213,7 @@ namespace SinglePlayerGarage.Tests
                 var game = new GameSession(null, GameSession.GarageBId);
                 GameSession.WriteVehicleSave(GameSession.GarageB, 0, "adder", "OLDCAR1");
                 GameSession.WriteVehicleSave(GameSession.GarageB, 1, "banshee", "OLDCAR2");
-                game.Start().Do(EnterGarage);
+                game.Start().Do(GameSession.EnterGarage);
                 string save0 = Path.Combine(GameSession.GarageB, "vehicle_000.xml");
                 string save1 = Path.Combine(GameSession.GarageB, "vehicle_001.xml");
                 string[] removeFirstCar = { GameSession.Manage, "wait 1", "press PhoneDown", "press PhoneSelect", "wait 1", "press PhoneSelect", "wait 1" };
@@ -249,9 +246,8 @@ namespace SinglePlayerGarage.Tests
         {
             Sandbox.Run(() =>
             {
-                var game = new GameSession(null, GameSession.GarageBId);
-                GameSession.WriteVehicleSave(GameSession.GarageB, 0, "adder", "OLDCAR1");
-                game.Start().Do(EnterGarage);
+                var game = GameSession.WithStoredCar();
+                game.Do(GameSession.EnterGarage);
                 game.Do("enter", "speed 5", "wait 1");
                 Vehicle car = Car("OLDCAR1");
 
@@ -273,9 +269,8 @@ namespace SinglePlayerGarage.Tests
         {
             Sandbox.Run(() =>
             {
-                var game = new GameSession(null, GameSession.GarageBId);
-                GameSession.WriteVehicleSave(GameSession.GarageB, 0, "adder", "OLDCAR1");
-                game.Start().Do(EnterGarage);
+                var game = GameSession.WithStoredCar();
+                game.Do(GameSession.EnterGarage);
                 game.Do("enter", "speed 5", "wait 1");
                 BlipData blip = BlipOf(Car("OLDCAR1"));
                 Assert.Equal(0, blip.Alpha);

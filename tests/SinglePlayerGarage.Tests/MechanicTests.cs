@@ -9,13 +9,6 @@ namespace SinglePlayerGarage.Tests
     {
         static readonly string[] Deliver = { "key F5", "wait 1", "press PhoneSelect", "wait 1", "press PhoneSelect", "wait 1", "press PhoneSelect", "wait 1" };
 
-        static GameSession StartWithStoredCar(string[] settings = null)
-        {
-            var game = new GameSession(settings, GameSession.GarageBId);
-            GameSession.WriteVehicleSave(GameSession.GarageB, 0, "adder", "OLDCAR1");
-            return game.Start();
-        }
-
         static bool NearPlayer(Vehicle car)
         {
             return car.Position.DistanceTo(Game.Player.Character.Position) < 50f;
@@ -26,7 +19,7 @@ namespace SinglePlayerGarage.Tests
         {
             Sandbox.Run(() =>
             {
-                var game = StartWithStoredCar();
+                var game = GameSession.WithStoredCar();
                 game.Do(GameSession.Street, "key F5", "wait 1");
                 Assert.Equal(new[] { "  DELIVER FROM BUILDING", "> Eclipse Boulevard", "  OTHER", "  Return all Vehicles", "  SPG Editor", "  Net Notifications", "  Mechanic" }, Engine.Lines);
                 game.Do("press PhoneSelect", "wait 1", "press PhoneSelect", "wait 1");
@@ -62,8 +55,9 @@ namespace SinglePlayerGarage.Tests
         {
             Sandbox.Run(() =>
             {
-                var game = StartWithStoredCar();
-                game.Do(GameSession.Entry, "press Talk", "wait 1", "press PhoneSelect", "key F5", "wait 1");
+                var game = GameSession.WithStoredCar();
+                game.Do(GameSession.EnterGarage);
+                game.Do("key F5", "wait 1");
                 Assert.DoesNotContain("  DELIVER FROM BUILDING", Engine.Lines);
 
                 game.Do(GameSession.Exit, "press Talk", GameSession.Sign, "press Talk", "wait 1", "key F5", "wait 1");
@@ -76,7 +70,7 @@ namespace SinglePlayerGarage.Tests
         {
             Sandbox.Run(() =>
             {
-                var game = StartWithStoredCar(GameSession.QuietSettings.Concat(new[] { "open_mechanic_menu_key=F7" }).ToArray());
+                var game = GameSession.WithStoredCar(GameSession.QuietSettings.Concat(new[] { "open_mechanic_menu_key=F7" }).ToArray());
                 game.Do("key F5", "wait 1");
                 Assert.Empty(Engine.Lines);
                 game.Do("key F7", "wait 1");
@@ -84,7 +78,7 @@ namespace SinglePlayerGarage.Tests
             });
             Sandbox.Run(() =>
             {
-                var game = StartWithStoredCar(GameSession.QuietSettings.Concat(new[] { "open_mechanic_menu_key=NotAKey" }).ToArray());
+                var game = GameSession.WithStoredCar(GameSession.QuietSettings.Concat(new[] { "open_mechanic_menu_key=NotAKey" }).ToArray());
                 game.Do("key F5", "wait 1");
                 Assert.Equal("  DELIVER FROM BUILDING", Engine.Lines.First());
             });
@@ -95,7 +89,7 @@ namespace SinglePlayerGarage.Tests
         {
             Sandbox.Run(() =>
             {
-                var game = StartWithStoredCar();
+                var game = GameSession.WithStoredCar();
                 game.Do(GameSession.Street);
                 game.Do(Deliver);
                 Assert.Single(Engine.Entities.OfType<Vehicle>());
@@ -104,7 +98,7 @@ namespace SinglePlayerGarage.Tests
                 Assert.Empty(Engine.Entities.OfType<Vehicle>());
                 Assert.DoesNotContain(Engine.Blips.Values, b => b.Sprite == 225);
 
-                game.Do(GameSession.Entry, "press Talk", "wait 1", "press PhoneSelect");
+                game.Do(GameSession.EnterGarage);
                 Assert.Equal(new Vector3(223.4f, -1001f, -100f), Engine.Entities.OfType<Vehicle>().Single().Position);
 
                 game.Do(GameSession.Exit, "press Talk", GameSession.Street);

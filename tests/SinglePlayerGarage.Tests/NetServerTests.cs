@@ -8,9 +8,12 @@ namespace SinglePlayerGarage.Tests
 {
     public class NetServerTests
     {
-        static GameSession StartWithServer(NotificationService server, bool enabled, params string[] ownedGarages)
+        /// <summary>
+        /// Settings pointing the mod at the server, started on a free port of this machine.
+        /// </summary>
+        static string[] ServerSettings(NotificationService server, bool enabled)
         {
-            return new GameSession(new[] { "use_net_notifications=" + enabled, "net_notifications_url=" + server.Start(0) }, ownedGarages);
+            return new[] { "use_net_notifications=" + enabled, "net_notifications_url=" + server.Start(0) };
         }
 
         static int Count(NotificationService server, int type)
@@ -24,7 +27,7 @@ namespace SinglePlayerGarage.Tests
             Sandbox.Run(() =>
             {
                 var server = new NotificationService(TextWriter.Null);
-                var game = StartWithServer(server, true).Start();
+                var game = new GameSession(ServerSettings(server, true)).Start();
                 game.WaitFor(() => Engine.Notifications.Any(n => n.StartsWith("Dynasty 8: Good morning")));
 
                 Request first = server.Requests.First();
@@ -48,9 +51,8 @@ namespace SinglePlayerGarage.Tests
             Sandbox.Run(() =>
             {
                 var server = new NotificationService(TextWriter.Null);
-                var game = StartWithServer(server, true, GameSession.GarageBId);
-                GameSession.WriteVehicleSave(GameSession.GarageB, 0, "adder", "OLDCAR1");
-                game.Start().Do(GameSession.Sign, "press Talk", "wait 1", "press PhoneSelect", "wait 1", "press PhoneSelect");
+                var game = GameSession.WithStoredCar(ServerSettings(server, true));
+                game.Do(GameSession.Sign, "press Talk", "wait 1", "press PhoneSelect", "wait 1", "press PhoneSelect");
                 game.WaitFor(() => Engine.Notifications.Contains("Dynasty 8: Thank-you for buying garage " + GameSession.GarageAId + " for $125000. We hope you'll enjoy your new storage space."));
                 Assert.DoesNotContain(Engine.Notifications, n => n.StartsWith("Dynasty 8: Thank-you for investing"));
 
@@ -66,7 +68,7 @@ namespace SinglePlayerGarage.Tests
             Sandbox.Run(() =>
             {
                 var server = new NotificationService(TextWriter.Null);
-                var game = StartWithServer(server, true).Start();
+                var game = new GameSession(ServerSettings(server, true)).Start();
                 game.WaitFor(() => Count(server, 0) == 1 && Engine.Notifications.Count == 1);
                 int port = new System.Uri(GameSession.Setting("net_notifications_url")).Port;
 
@@ -86,7 +88,7 @@ namespace SinglePlayerGarage.Tests
             Sandbox.Run(() =>
             {
                 var server = new NotificationService(TextWriter.Null);
-                var game = StartWithServer(server, false).Start();
+                var game = new GameSession(ServerSettings(server, false)).Start();
                 game.Do(GameSession.Street, "key F5", "wait 1");
                 Assert.Equal(new[] { "  DELIVER FROM BUILDING", "  OTHER", "> Return all Vehicles", "  SPG Editor", "  Net Notifications", "  Mechanic" }, Engine.Lines);
 
@@ -112,7 +114,7 @@ namespace SinglePlayerGarage.Tests
             Sandbox.Run(() =>
             {
                 var server = new NotificationService(TextWriter.Null);
-                var game = StartWithServer(server, true).Start();
+                var game = new GameSession(ServerSettings(server, true)).Start();
                 game.WaitFor(() => Engine.Notifications.Count == 2);
                 Assert.Equal(new[] {
                     "Dynasty 8: Good morning, Franklin. With $500000 in the bank, one of our newly opened garages could be yours.",

@@ -10,13 +10,12 @@ namespace SinglePlayerGarage.Tests
 {
     public class ShopTests
     {
-        static readonly string[] OpenShop = { GameSession.Entry, "press Talk", "wait 1", "press PhoneSelect", GameSession.Manage, "wait 1", "press PhoneSelect", "wait 1", "press PhoneSelect", "wait 1" };
+        static readonly string[] OpenShop = GameSession.EnterGarage.Concat(new[] { GameSession.Manage, "wait 1", "press PhoneSelect", "wait 1", "press PhoneSelect", "wait 1" }).ToArray();
 
         static Vehicle StartWithCarInShop(out GameSession game)
         {
-            game = new GameSession(null, GameSession.GarageBId);
-            GameSession.WriteVehicleSave(GameSession.GarageB, 0, "adder", "OLDCAR1");
-            game.Start().Do(OpenShop);
+            game = GameSession.WithStoredCar();
+            game.Do(OpenShop);
             return Engine.Entities.OfType<Vehicle>().Single();
         }
 
