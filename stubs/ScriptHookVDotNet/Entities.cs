@@ -262,9 +262,7 @@ namespace GTA
         public float FieldOfView { get; set; }
         public float MotionBlurStrength { get; set; }
         public float DepthOfFieldStrength { get; set; }
-        internal float ShakeAmplitude;
-
-        public void Shake(CameraShake shakeType, float amplitude) { ShakeAmplitude = amplitude; }
+        public void Shake(CameraShake shakeType, float amplitude) { }
 
         public void Destroy()
         {
