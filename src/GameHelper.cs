@@ -13,6 +13,7 @@ namespace valsatro
 	class GameHelper
 	{
 		public static Random rand = new Random();
+		static readonly object logLock = new object();
 
 		public static Vector3 GetRandomVector3(float scale)
 		{
@@ -97,8 +98,11 @@ namespace valsatro
 			message.AppendLine();
 
 			// Relative path, so the log lands in the process working directory; entries are
-			// appended, never rotated.
-			File.AppendAllText("SPG.log", message.ToString());
+			// appended, never rotated, one caller at a time (request threads fail together).
+			lock (logLock)
+			{
+				File.AppendAllText("SPG.log", message.ToString());
+			}
 		}
 
 		public static string GetRandomChars(int length)

@@ -1,5 +1,8 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using GTA;
 using valsatro.GarageMod;
 using Xunit;
 
@@ -27,6 +30,23 @@ namespace SinglePlayerGarage.Tests
                 NetNotifications.DecodeAndRunJSON("<html>Service Unavailable</html>");
                 Assert.Equal(2, queued.Count);
                 Assert.Contains("Json: <html>Service Unavailable</html>", File.ReadAllText("SPG.log"));
+            });
+        }
+
+        [Fact]
+        public void RequestsFailingTogetherEachLogTheirEntries()
+        {
+            Sandbox.Run(() =>
+            {
+                // Nothing listens there: the constructor's GameStart and the first ping fail at once.
+                var game = new GameSession(new[] { "use_net_notifications=True", "net_notifications_url=http://127.0.0.1:9/" }).Start();
+                Func<int> entries = () => File.Exists("SPG.log") ? Regex.Matches(File.ReadAllText("SPG.log"), "----- Begin Exception -----").Count : 0;
+                game.WaitFor(() => entries() == 4);
+
+                int time = Engine.GameTime;
+                game.Do("wait 60");
+                Assert.Equal(time + 60 * Engine.FrameLength, Engine.GameTime);
+                Assert.Equal(4, entries());
             });
         }
     }
