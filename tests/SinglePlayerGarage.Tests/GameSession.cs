@@ -106,6 +106,14 @@ namespace SinglePlayerGarage.Tests
             return Enumerable.Repeat(new[] { "press " + control, "wait 1" }, times).SelectMany(c => c).ToArray();
         }
 
+        /// <summary>
+        /// The mod's error log, empty while it hasn't written one.
+        /// </summary>
+        public static string Log()
+        {
+            return File.Exists("SPG.log") ? File.ReadAllText("SPG.log") : "";
+        }
+
         public static string Setting(string key)
         {
             return XDocument.Load("SPG.ini").Descendants("ScriptSettingsOption").Where(o => (string)o.Element("Key") == key).Select(o => (string)o.Element("Value")).SingleOrDefault();

@@ -40,7 +40,7 @@ namespace SinglePlayerGarage.Tests
             {
                 // Nothing listens there: the constructor's GameStart and the first ping fail at once.
                 var game = new GameSession(new[] { "use_net_notifications=True", "net_notifications_url=http://127.0.0.1:9/" }).Start();
-                Func<int> entries = () => File.Exists("SPG.log") ? Regex.Matches(File.ReadAllText("SPG.log"), "----- Begin Exception -----").Count : 0;
+                Func<int> entries = () => Regex.Matches(GameSession.Log(), "----- Begin Exception -----").Count;
                 game.WaitFor(() => entries() == 4);
 
                 int time = Engine.GameTime;

@@ -41,7 +41,7 @@ namespace SinglePlayerGarage.Tests
                 int[] pingTimes = server.Requests.Where(r => r.Type == 3).Select(r => (int)r.Meta["game_time"]).ToArray();
                 Assert.Equal(Engine.FrameLength, pingTimes[0]);
                 Assert.Equal(NotificationService.PingInterval * Engine.FrameLength, pingTimes[2] - pingTimes[1]);
-                Assert.DoesNotContain("Json:", File.Exists("SPG.log") ? File.ReadAllText("SPG.log") : "");
+                Assert.DoesNotContain("Json:", GameSession.Log());
             });
         }
 
@@ -76,7 +76,7 @@ namespace SinglePlayerGarage.Tests
                 server.Stop();
                 var restarted = new NotificationService(TextWriter.Null);
                 restarted.Start(port);
-                game.WaitFor(() => File.Exists("SPG.log") && File.ReadAllText("SPG.log").Contains("Json: Unknown session, start a new one."));
+                game.WaitFor(() => GameSession.Log().Contains("Json: Unknown session, start a new one."));
                 game.Do("wait 400");
                 Assert.Equal(2, Engine.Notifications.Count);
             });
