@@ -159,11 +159,12 @@ namespace valsatro
 					Directory.CreateDirectory(directoryname);
 
 				XmlSerializer serializer = new XmlSerializer(typeof(T));
-				// FileMode.Create truncates an existing file; if serialization throws, the stream
-				// is left open and the file may be partial.
-				FileStream output = new FileStream(path, FileMode.Create, FileAccess.ReadWrite);
-				serializer.Serialize(output, obj);
-				output.Close();
+				// FileMode.Create truncates an existing file; if serialization throws, the file may
+				// be partial, and the stream is closed all the same.
+				using (FileStream output = new FileStream(path, FileMode.Create, FileAccess.ReadWrite))
+				{
+					serializer.Serialize(output, obj);
+				}
 			}
 			catch(Exception x)
 			{

@@ -26,9 +26,8 @@ namespace valsatro
         public static float RoundToPlaces(float v, int places)
         {
             float places2 = (float)Math.Pow(10, places);
-            // Truncates toward zero rather than rounding, e.g. 2.349 with 2 places gives 2.34 and
-            // -2.349 gives -2.34. Large v times 10^places can overflow int.
-            return (int)((v * places2)) / places2;
+            // Rounds to the nearest, e.g. 2.349 with 2 places gives 2.35.
+            return (float)Math.Round(v * places2) / places2;
         }
         #endregion
 
@@ -84,9 +83,9 @@ namespace valsatro
                 camPos = World.RenderingCamera.Position;
             }
             float zAngle = (float)Math.Atan2(camPos.Y - from.Y, camPos.X - from.X);
-            // Only the Y component is set; zAngle is in radians while 90 is subtracted before
-            // conversion, and 38 degrees is added afterwards.
-            return new Vector3(0.0f, RadToDeg(-zAngle - 90.0f) + 38.0f, 0.0f);
+            // Only the Y component is set; zAngle is converted to degrees, then 90 is subtracted
+            // and 38 added.
+            return new Vector3(0.0f, RadToDeg(-zAngle) - 90.0f + 38.0f, 0.0f);
         }
         public static float Clamp(float value, float min, float max)
         {

@@ -150,14 +150,14 @@ namespace valsatro
 
         /// <summary>
         /// The screen effect is started by its enum name, so the enum names must match the game's
-        /// effect names. The loop argument is not passed on.
+        /// effect names.
         /// </summary>
         public static void PlayScreenEffect(ScreenEffect effect, bool loop, int playLength = 0, bool playHitSound = false)
         {
             if (playHitSound)
                 Game.PlaySound("Hit_1", "LONG_PLAYER_SWITCH_SOUNDS");
 
-            Function.Call(Hash._START_SCREEN_EFFECT, effect.ToString(), playLength, 0);
+            Function.Call(Hash._START_SCREEN_EFFECT, effect.ToString(), playLength, loop);
         }
 
         /// <summary>
@@ -212,7 +212,7 @@ namespace valsatro
             RequestTextureDictionary(sprite.Package);
             if (Function.Call<bool>(Hash.HAS_STREAMED_TEXTURE_DICT_LOADED, sprite.Package))
             {
-                Function.Call(Hash.DRAW_MARKER, 9, position.X, position.Y, position.Z, 0f, 0f, 0, rotation.X + 90, rotation.Y, rotation.X, scale, scale, scale, color.R, color.G, color.B, color.A, false, facePlayer, 0, false, sprite.Package, sprite.ID, false);
+                Function.Call(Hash.DRAW_MARKER, 9, position.X, position.Y, position.Z, 0f, 0f, 0, rotation.X + 90, rotation.Y, rotation.Z, scale, scale, scale, color.R, color.G, color.B, color.A, false, facePlayer, 0, false, sprite.Package, sprite.ID, false);
             }
         }
 

@@ -853,9 +853,9 @@ namespace valsatro
             }
             else if (_mode == 2)
             {
-                // The neon colour native takes the channels as floats, the same 0 to 255 values,
+                // The neon colour native takes the channels as ints, the same 0 to 255 values,
                 // not a Color.
-                Function.Call(Hash._SET_VEHICLE_NEON_LIGHTS_COLOUR, _vehicle, (float)red.Value, (float)green.Value, (float)blue.Value);
+                Function.Call(Hash._SET_VEHICLE_NEON_LIGHTS_COLOUR, _vehicle, (int)red.Value, (int)green.Value, (int)blue.Value);
             }
 
         }

@@ -130,7 +130,7 @@ namespace valsatro
                 removeButton.UserData = -1;
                 removeButton.OnPress += (sender, args) =>
                 {
-                    Function.Call(GTA.Native.Hash.SET_VEHICLE_MOD_KIT, _vehicle, -1);
+                    Function.Call(GTA.Native.Hash.SET_VEHICLE_MOD_KIT, _vehicle, 0);
                     Function.Call(GTA.Native.Hash.SET_VEHICLE_MOD, _vehicle, _slotIndex, -1, true);
                     // Kept in step with the mod buttons, though this branch only runs when the
                     // slot is not 23.
@@ -166,7 +166,7 @@ namespace valsatro
                 modButton.UserData = index;
                 modButton.OnPress += (s, e) =>
                 {
-                    Function.Call(GTA.Native.Hash.SET_VEHICLE_MOD_KIT, _vehicle, -1);
+                    Function.Call(GTA.Native.Hash.SET_VEHICLE_MOD_KIT, _vehicle, 0);
                     Function.Call(GTA.Native.Hash.SET_VEHICLE_MOD, _vehicle, _slotIndex, index, true);
                     // Slot 24 is set to the same index whenever slot 23 changes, keeping both in
                     // step.

@@ -174,8 +174,8 @@ namespace valsatro
 
                     for (int i = 0; i < vehicle.Extras.Length; i++)
                     {
-                        // Stored as an int from the extra query; SET_VEHICLE_EXTRA takes this
-                        // value directly on restore.
+                        // Stored as an int from the extra query; SET_VEHICLE_EXTRA takes a
+                        // disable flag, so restore passes the opposite.
                         vehicle.Extras[i] = Function.Call<int>(GTA.Native.Hash.IS_VEHICLE_EXTRA_TURNED_ON, v, i);
                     }
 
@@ -255,7 +255,7 @@ namespace valsatro
             }
             for (int i = 0; i < Extras.Length; i++)
             {
-                Function.Call(GTA.Native.Hash.SET_VEHICLE_EXTRA, vehicle, i, Extras[i]);
+                Function.Call(GTA.Native.Hash.SET_VEHICLE_EXTRA, vehicle, i, Extras[i] == 0);
             }
             // Run after all settings are applied.
             vehicle.Repair();

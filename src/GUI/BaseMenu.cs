@@ -121,6 +121,8 @@ namespace valsatro.GUI
 
 				//Sanity check to avoid infinite loop
 				int sanity = 0;
+				// The list may have shrunk, or Init left -1 while it was empty.
+				if (SelectionIndex < 0 || SelectionIndex > mMenuItems.Count - 1) SelectionIndex = 0;
 				// Stops after wrapping past the end three times, so a list of only skipped items
 				// cannot loop forever.
 				do
@@ -299,8 +301,7 @@ namespace valsatro.GUI
 					// item selects it.
 					if (SelectionIndex == i)
 					{
-						PlaySelectSound();
-						mMenuItems[i].OnSelect();
+						Select();
 					}
 					else
 					{

@@ -151,12 +151,12 @@ namespace valsatro.GUI
             if (SuffixText != "")
             {
                 GTANative.DrawText(SuffixText, new Point(
-                parentMenu.WindowPosition.X + parentMenu.Width - (int)suffixTextWidth - 4 + (TextAlign == GTAFontAlign.Center ? parentMenu.Width / 2 : 0), 
+                parentMenu.WindowPosition.X + parentMenu.Width - (int)suffixTextWidth - 4, 
                 parentMenu.WindowPosition.Y + yOffset + 3),
                 0.36f,
                 selected ? Color.Black : (Enabled ? Color.White : Color.Gray),
                 GTAFont.UIDefault,
-                TextAlign,
+                GTAFontAlign.Left,
                 GTAFontStyleOptions.None);
             }
         }

@@ -51,11 +51,13 @@ namespace valsatro.GUI
 
         public static float MeasureText(string Text, float scale, GTAFont font)
         {
-            Function.Call(Hash._SET_TEXT_ENTRY_2, "jamyfafi");
+            Function.Call(Hash._SET_TEXT_ENTRY_FOR_WIDTH, "jamyfafi");
             LORLAVONative.PushBigString(Text);
-            // The native's screen width fraction is turned into pixels at 1280 wide and multiplied
-            // by the scale.
-            return Function.Call<float>(Hash._GET_TEXT_SCREEN_WIDTH, (int)font) * 1280 * scale;
+            Function.Call(Hash.SET_TEXT_FONT, (int)font);
+            Function.Call(Hash.SET_TEXT_SCALE, 1f, scale);
+            // The native's screen width fraction, at this font and scale, is turned into pixels
+            // at 1280 wide.
+            return Function.Call<float>(Hash._GET_TEXT_SCREEN_WIDTH, (int)font) * 1280;
         }
 
         public static void DrawText(string Text, PointF Position, float Scale, Color color, GTAFont Font, GTAFontAlign Alignment, GTAFontStyleOptions Options)

@@ -46,24 +46,25 @@ namespace valsatro.GUI
                     NativeInputManager.DisableControlForTicks(200, 15);
                     CloseCurrentWindow();
                 }
-                // Each control is checked independently, so several actions can fire in one tick.
-                if (NativeInputManager.IsControlJustPressedAndHold(GTA.Native.GTAControl.CellphoneSelect, interval))
+                // Each control is checked independently, so several actions can fire in one tick;
+                // after a cancel, only while a menu is left.
+                if (NativeInputManager.IsControlJustPressedAndHold(GTA.Native.GTAControl.CellphoneSelect, interval) && MenuList.Count > 0)
                 {
                     MenuList[MenuList.Count - 1].Select();
                 }
-                if (NativeInputManager.IsControlJustPressedAndHold(GTA.Native.GTAControl.CellphoneDown, interval))
+                if (NativeInputManager.IsControlJustPressedAndHold(GTA.Native.GTAControl.CellphoneDown, interval) && MenuList.Count > 0)
                 {
                     MenuList[MenuList.Count - 1].NavigateDown();
                 }
-                if (NativeInputManager.IsControlJustPressedAndHold(GTA.Native.GTAControl.CellphoneUp, interval))
+                if (NativeInputManager.IsControlJustPressedAndHold(GTA.Native.GTAControl.CellphoneUp, interval) && MenuList.Count > 0)
                 {
                     MenuList[MenuList.Count - 1].NavigateUp();
                 }
-                if (NativeInputManager.IsControlJustPressedAndHold(GTA.Native.GTAControl.CellphoneRight, interval))
+                if (NativeInputManager.IsControlJustPressedAndHold(GTA.Native.GTAControl.CellphoneRight, interval) && MenuList.Count > 0)
                 {
                     MenuList[MenuList.Count - 1].NavigateRight();
                 }
-                if (NativeInputManager.IsControlJustPressedAndHold(GTA.Native.GTAControl.CellphoneLeft, interval))
+                if (NativeInputManager.IsControlJustPressedAndHold(GTA.Native.GTAControl.CellphoneLeft, interval) && MenuList.Count > 0)
                 {
                     MenuList[MenuList.Count - 1].NavigateLeft();
                 }

@@ -187,7 +187,7 @@ namespace valsatro.GarageMod
                     GTAFontAlign.Right, GTAFontStyleOptions.Outline);
                 for (int i = 0; i < VehicleSaves.Length; i++)
                 {
-                    if (VehicleSaves[i] != null && SpawnedVehicles[i] != null)
+                    if (VehicleSaves[i] != null && SpawnedVehicles[i] != null && i < mStatScaleforms.Length)
                     {
                         if (SpawnedVehicles[i] != null)
                         {

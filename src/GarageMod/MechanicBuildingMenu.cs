@@ -56,7 +56,7 @@ namespace valsatro.GarageMod
             // If no node passes the test, the vehicle stays where it already is.
             for (int i = 1; i < 40; i++)
             {
-                Function.Call(GTA.Native.Hash.GET_CLOSEST_VEHICLE_NODE_WITH_HEADING, place.X, place.Y, place.Z, i, outPos, outHeading, outNodeFlags, 1, 3.0f, 0);
+                Function.Call(GTA.Native.Hash.GET_NTH_CLOSEST_VEHICLE_NODE_WITH_HEADING, place.X, place.Y, place.Z, i, outPos, outHeading, outNodeFlags, 1, 3.0f, 0);
                 Vector3 p = outPos.GetResult<Vector3>();
                 if (Function.Call<bool>(GTA.Native.Hash.IS_POINT_OBSCURED_BY_A_MISSION_ENTITY, p.X, p.Y, p.Z, 5.0f, 5.0f, 5.0f, 0) == false && IsPointOnScreen(p) == false)
                 {

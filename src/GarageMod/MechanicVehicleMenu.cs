@@ -7,8 +7,8 @@ using valsatro.GUI;
 namespace valsatro.GarageMod
 {
     /// <summary>
-    /// Lists stored vehicles; VehicleSaveIndex stays -1 until a vehicle that is not already out is
-    /// picked.
+    /// Lists stored vehicles; VehicleSaveIndex stays -1 until a vehicle is picked. A vehicle already
+    /// out is picked too, so the caller can bring it closer.
     /// </summary>
     class MechanicVehicleMenu : BaseMenu
     {

@@ -23,7 +23,7 @@ namespace GTA.Native
             {
                 // Text
                 case Hash._SET_TEXT_ENTRY:
-                case Hash._SET_TEXT_ENTRY_2:
+                case Hash._SET_TEXT_ENTRY_FOR_WIDTH:
                 case Hash._SET_NOTIFICATION_TEXT_ENTRY:
                 case Hash._SET_TEXT_COMPONENT_FORMAT:
                     Engine.TextParts.Clear();
@@ -64,7 +64,7 @@ namespace GTA.Native
                 case Hash.HAS_ANIM_DICT_LOADED:
                 case Hash.REQUEST_SCRIPT_AUDIO_BANK:
                     return true;
-                case Hash.GET_CLOSEST_VEHICLE_NODE_WITH_HEADING:
+                case Hash.GET_NTH_CLOSEST_VEHICLE_NODE_WITH_HEADING:
                     a[4].Value = new Vector3(F(a, 0), F(a, 1), F(a, 2)) + new Vector3(2f * I(a, 3), 0f, 0f);
                     a[5].Value = 0f;
                     return true;
@@ -189,7 +189,8 @@ namespace GTA.Native
                 case Hash.GET_VEHICLE_LIVERY:
                     return v.Livery;
                 case Hash.SET_VEHICLE_EXTRA:
-                    v.Extras[I(a, 1)] = I(a, 2);
+                    // The flag switches the extra off.
+                    v.Extras[I(a, 1)] = B(a, 2) ? 0 : 1;
                     return null;
                 case Hash.IS_VEHICLE_EXTRA_TURNED_ON:
                     int extra;
@@ -209,7 +210,8 @@ namespace GTA.Native
         }
 
         static string S(InputArgument[] a, int i) { return a[i].Value as string ?? ""; }
-        static int I(InputArgument[] a, int i) { return a[i].Value is bool ? ((bool)a[i].Value ? 1 : 0) : Convert.ToInt32(a[i].Value); }
+        // A float where the native takes an int arrives as the float's bits, as in the game.
+        static int I(InputArgument[] a, int i) { return a[i].Value is bool ? ((bool)a[i].Value ? 1 : 0) : a[i].Value is float ? BitConverter.ToInt32(BitConverter.GetBytes((float)a[i].Value), 0) : Convert.ToInt32(a[i].Value); }
         static float F(InputArgument[] a, int i) { return Convert.ToSingle(a[i].Value); }
         static bool B(InputArgument[] a, int i) { return I(a, i) != 0; }
 

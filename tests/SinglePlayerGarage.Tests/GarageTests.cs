@@ -118,6 +118,7 @@ namespace SinglePlayerGarage.Tests
                 Vehicle car = Game.Player.Character.CurrentVehicle;
                 Function.Call(Hash.SET_VEHICLE_MOD, car, 16, 2, true);
                 car.CustomPrimaryColor = Color.FromArgb(10, 200, 30);
+                Function.Call(Hash.SET_VEHICLE_EXTRA, car, 1, false);
                 car.AddBlip();
 
                 game.Do(GameSession.EnterGarage);
@@ -137,6 +138,28 @@ namespace SinglePlayerGarage.Tests
                 Assert.NotSame(car, back);
                 Assert.Equal(2, Function.Call<int>(Hash.GET_VEHICLE_MOD, back, 16));
                 Assert.Equal(Color.FromArgb(10, 200, 30).ToArgb(), back.CustomPrimaryColor.ToArgb());
+                Assert.Equal(new[] { false, true }, new[] { 0, 1 }.Select(extra => Function.Call<bool>(Hash.IS_VEHICLE_EXTRA_TURNED_ON, back, extra)));
+            });
+        }
+
+        [Fact]
+        public void CarInASlotPastTheTenthIsParkedWithoutError()
+        {
+            Sandbox.Run(() =>
+            {
+                var game = new GameSession(null, GameSession.GarageBId);
+                string file = Path.Combine(Path.GetDirectoryName(GameSession.GarageB), "layout.xml");
+                XDocument layout = XDocument.Load(file);
+                XElement slot = new XElement(layout.Root.Element("VehicleSlots").Elements().Last());
+                slot.Element("SlotIndex").Value = "10";
+                layout.Root.Element("VehicleSlots").Add(slot);
+                layout.Save(file);
+                GameSession.WriteVehicleSave(GameSession.GarageB, 10, "adder", "SLOT10");
+
+                game.Start().Do(GameSession.EnterGarage);
+                game.Do("wait 5");
+                Assert.NotNull(Car("SLOT10"));
+                Assert.Equal("", GameSession.Log());
             });
         }
 

@@ -51,6 +51,21 @@ namespace SinglePlayerGarage.Tests
         }
 
         [Fact]
+        public void CancelAndSelectInOneFrameOnlyCloseTheMenu()
+        {
+            Sandbox.Run(() =>
+            {
+                var game = GameSession.WithStoredCar();
+                game.Do(GameSession.Street, "key F5", "wait 1");
+                Engine.HeldControls[(int)Control.PhoneCancel] = 1;
+                Engine.HeldControls[(int)Control.PhoneSelect] = 1;
+                game.Do("wait 1");
+                Assert.Empty(Engine.Lines);
+                Assert.Equal("", GameSession.Log());
+            });
+        }
+
+        [Fact]
         public void MechanicMenuOpensOnlyOutsideAndOverNoOtherMenu()
         {
             Sandbox.Run(() =>
