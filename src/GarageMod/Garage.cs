@@ -185,9 +185,9 @@ namespace valsatro.GarageMod
                 GTANative.DrawText("SPG ~y~BETA ~r~" + ConstVars.CurrentVersion.ToString() + "~s~ by ~b~valsatro",
                     new PointF(640f, 705f), 0.2f, Color.White, GTAFont.UIDefault,
                     GTAFontAlign.Right, GTAFontStyleOptions.Outline);
-                for (int i = 0; i < VehicleSaves.Length; i++)
+                for (int i = 0; i < mStatScaleforms.Length; i++)
                 {
-                    if (VehicleSaves[i] != null && SpawnedVehicles[i] != null && i < mStatScaleforms.Length)
+                    if (VehicleSaves[i] != null && SpawnedVehicles[i] != null)
                     {
                         if (SpawnedVehicles[i] != null)
                         {
