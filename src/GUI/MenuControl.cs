@@ -80,7 +80,7 @@ namespace valsatro.GUI
             IsMouseOver = bounds.IntersectsWith(mouseCheckPos);
             // A press counts only while the cursor is over the item. With MouseX and MouseY fixed
             // at -1000, this stays false in practice.
-            WasMousePressed = IsMouseOver ? LORLAVONative.IsControlActionJustPressed(176) : false;
+            WasMousePressed = IsMouseOver ? LORLAVONative.IsControlActionJustPressed(GTA.Control.PhoneSelect) : false;
         }
     }
 }

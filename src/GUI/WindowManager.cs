@@ -39,32 +39,32 @@ namespace valsatro.GUI
             int interval = 20;
             if (MenuList.Count > 0)
             {
-                if (NativeInputManager.IsControlJustPressedAndHold(GTA.Native.GTAControl.CellphoneCancel, interval))
+                if (NativeInputManager.IsControlJustPressedAndHold((int)GTA.Control.PhoneCancel, interval))
                 {
-                    // Blocks the cancel control briefly after closing so the same press does not
-                    // also reach the game or close the next menu.
-                    NativeInputManager.DisableControlForTicks(200, 15);
+                    // Blocks the frontend pause control briefly after closing so the same press
+                    // does not also reach the game.
+                    NativeInputManager.DisableControlForTicks((int)GTA.Control.FrontendPauseAlternate, 15);
                     CloseCurrentWindow();
                 }
                 // Each control is checked independently, so several actions can fire in one tick;
                 // after a cancel, only while a menu is left.
-                if (NativeInputManager.IsControlJustPressedAndHold(GTA.Native.GTAControl.CellphoneSelect, interval) && MenuList.Count > 0)
+                if (NativeInputManager.IsControlJustPressedAndHold((int)GTA.Control.PhoneSelect, interval) && MenuList.Count > 0)
                 {
                     MenuList[MenuList.Count - 1].Select();
                 }
-                if (NativeInputManager.IsControlJustPressedAndHold(GTA.Native.GTAControl.CellphoneDown, interval) && MenuList.Count > 0)
+                if (NativeInputManager.IsControlJustPressedAndHold((int)GTA.Control.PhoneDown, interval) && MenuList.Count > 0)
                 {
                     MenuList[MenuList.Count - 1].NavigateDown();
                 }
-                if (NativeInputManager.IsControlJustPressedAndHold(GTA.Native.GTAControl.CellphoneUp, interval) && MenuList.Count > 0)
+                if (NativeInputManager.IsControlJustPressedAndHold((int)GTA.Control.PhoneUp, interval) && MenuList.Count > 0)
                 {
                     MenuList[MenuList.Count - 1].NavigateUp();
                 }
-                if (NativeInputManager.IsControlJustPressedAndHold(GTA.Native.GTAControl.CellphoneRight, interval) && MenuList.Count > 0)
+                if (NativeInputManager.IsControlJustPressedAndHold((int)GTA.Control.PhoneRight, interval) && MenuList.Count > 0)
                 {
                     MenuList[MenuList.Count - 1].NavigateRight();
                 }
-                if (NativeInputManager.IsControlJustPressedAndHold(GTA.Native.GTAControl.CellphoneLeft, interval) && MenuList.Count > 0)
+                if (NativeInputManager.IsControlJustPressedAndHold((int)GTA.Control.PhoneLeft, interval) && MenuList.Count > 0)
                 {
                     MenuList[MenuList.Count - 1].NavigateLeft();
                 }

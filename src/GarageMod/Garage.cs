@@ -258,7 +258,7 @@ namespace valsatro.GarageMod
             if (IsPlayerInMarker(Layout_Inside.ExitGaragePoint.Position, 1f) && !Game.Player.Character.IsInVehicle() && mIsPlayerInside)
             {
                 LORLAVONative.ShowHelp("Press ~INPUT_CONTEXT~ to leave your Garage", true, -1);
-                if (LORLAVONative.IsControlActionJustPressed(46))
+                if (LORLAVONative.IsControlActionJustPressed(GTA.Control.Talk))
                 {
                     // Fading out before teleporting hides the move. LoadScene streams in the
                     // outside area before the fade back in.

@@ -130,18 +130,12 @@ namespace Host
         }
 
         /// <summary>
-        /// A GTA.Control name, a GTAControl name of the loaded scripts, or a control number.
+        /// A GTA.Control name or a control number.
         /// </summary>
         static int ParseControl(string name)
         {
             GTA.Control control;
             if (Enum.TryParse(name, true, out control)) return (int)control;
-            foreach (Script script in Engine.Scripts)
-            {
-                Type gtaControl = script.GetType().Assembly.GetType("GTA.Native.GTAControl");
-                FieldInfo field = gtaControl == null ? null : gtaControl.GetField(name, BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase);
-                if (field != null) return (int)field.GetValue(null);
-            }
             return int.Parse(name);
         }
 
