@@ -8,8 +8,8 @@ namespace valsatro
 	{
 		public static string UpdateCheckURL = "";
 		public static float CurrentVersion = 0.4f;
-		public static GTA.BlipColor GarageBlipColor = (GTA.BlipColor)5;
-		public static GTA.BlipColor VehicleBlipColor = (GTA.BlipColor)5;
+		public static GTA.BlipColor GarageBlipColor = GTA.BlipColor.Yellow;
+		public static GTA.BlipColor VehicleBlipColor = GTA.BlipColor.Yellow;
 		public static float ReDeliverMinDistance = 250f;
 		public static bool EditorEnabled = false;
 		public static int LastDestroyedVehicleHash = 0;

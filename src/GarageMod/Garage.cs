@@ -284,7 +284,7 @@ namespace valsatro.GarageMod
                 // found after leaving.
                 Game.Player.Character.CurrentVehicle.IsPersistent = true;
                 Blip vehBlip = Game.Player.Character.CurrentVehicle.AddBlip();
-                Function.Call(Hash.SET_BLIP_SPRITE, vehBlip.Handle, 225);
+                Function.Call(Hash.SET_BLIP_SPRITE, vehBlip.Handle, (int)BlipSprite.PersonalVehicleCar);
                 vehBlip.Color = ConstVars.VehicleBlipColor;
                 Function.Call(Hash._SET_BLIP_NAME_FROM_TEXT_FILE, vehBlip.Handle, LORLAVONative.GetVehicleModelName(Game.Player.Character.CurrentVehicle));
                 // Marking it Active stops ClearGarageVehicles from deleting it and

@@ -213,7 +213,7 @@ namespace valsatro.GarageMod
                 // defaults are restored, session_id stays 0 and the next request retries.
                 if (MSettings.session_id == 0)
                 {
-                    data = Encoding.Default.GetString(wc.DownloadData(NotificationServerURL + "?version=" + ConstVars.CurrentVersion + "&request=" + 69));
+                    data = Encoding.Default.GetString(wc.DownloadData(NotificationServerURL + "?version=" + ConstVars.CurrentVersion + "&request=" + (int)NetRequestType.RequestSession));
                     MSettings = SimpleJson.DeserializeObject<NetSettings>(data);
                 }
             }
