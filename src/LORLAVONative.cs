@@ -496,11 +496,11 @@ namespace valsatro
         }
 
         /// <summary>
-        /// Maps a vehicle model hash to a maker name. p2 selects the alternative spelling where one
-        /// exists. Hashes not matched by the switch fall through to the checks below, and the
+        /// Maps a vehicle model hash to a maker name: its text label with asTextLabel, otherwise the
+        /// name of its logo texture, where the two differ. Hashes not matched by the switch fall through to the checks below, and the
         /// result is an empty string when nothing matches.
         /// </summary>
-        public static string GetVehicleBrand(uint vehicleHash, bool p2 = false)
+        public static string GetVehicleBrand(uint vehicleHash, bool asTextLabel = false)
         {
             switch (vehicleHash)
             {
@@ -509,7 +509,7 @@ namespace valsatro
                 case 3728579874: return "ANNIS";
                 case 627094268: return "CHARIOT";
                 case 142944341:
-                case 3486135912: return (p2) ? "GALLIVAN" : "GALIVANTER";
+                case 3486135912: return (asTextLabel) ? "GALLIVAN" : "GALIVANTER";
                 case 699456151:
                 case 1126868326:
                 case 2633113103: return "BF";
@@ -520,13 +520,13 @@ namespace valsatro
                 case 2728226064:
                 case 3039514899:
                 case 3548084598:
-                case 3900892662: return (p2) ? "BENEFAC" : "BENEFACTOR";
+                case 3900892662: return (asTextLabel) ? "BENEFAC" : "BENEFACTOR";
                 case 873639469:
                 case 1348744438:
                 case 1349725314:
                 case 3101863448:
                 case 3172678083:
-                case 3783366066: return (p2) ? "UBERMACH" : "UBERMACHT";
+                case 3783366066: return (asTextLabel) ? "UBERMACH" : "UBERMACHT";
                 case 758895617:
                 case 3078201489: return "TRUFFADE";
                 case 1051415893:
@@ -534,7 +534,7 @@ namespace valsatro
                 case 2360515092:
                 case 3663206819:
                 case 4152024626:
-                case 4289813342: return (p2) ? "DEWBAUCH" : "DEWBAUCHEE";
+                case 4289813342: return (asTextLabel) ? "DEWBAUCH" : "DEWBAUCHEE";
                 case 1032823388:
                 case 2136773105:
                 case 2833484545:
@@ -542,7 +542,7 @@ namespace valsatro
                 case 1507916787:
                 case 1909141499:
                 case 2400073108: return "CHEVAL";
-                case 1783355638: return (p2) ? "JACKSHP" : "JACKSHEEPE";
+                case 1783355638: return (asTextLabel) ? "JACKSHP" : "JACKSHEEPE";
                 case 464687292:
                 case 523724515:
                 case 741586030:
@@ -582,8 +582,8 @@ namespace valsatro
                 case 1545842587:
                 case 2072687711:
                 case 2196019706:
-                case 2983812512: return (p2) ? "GROTTI" : "Grotti_2";
-                case 108773431: return (p2) ? "INVERTO" : "Invetero";
+                case 2983812512: return (asTextLabel) ? "GROTTI" : "Grotti_2";
+                case 108773431: return (asTextLabel) ? "INVERTO" : "Invetero";
                 case 37348240:
                 case 80636076:
                 case 456714581:
@@ -657,12 +657,12 @@ namespace valsatro
                 case 3157435195: return "FATHOM";
                 case 2672523198: return "COIL";
                 case 3903372712:
-                case 4205676014: return (p2) ? "LAMPADA" : "LAMPADATI";
+                case 4205676014: return (asTextLabel) ? "LAMPADA" : "LAMPADATI";
                 case 3249425686: return "PFISTER";
                 case 499169875: return "SCHYSTER";
                 case 1269098716:
                 case 2333339779:
-                case 4280472072: return (p2) ? "DUNDREAR" : "DUNDREARY";
+                case 4280472072: return (asTextLabel) ? "DUNDREAR" : "DUNDREARY";
                 case 444583674:
                 case 475220373:
                 case 850991848:
@@ -688,28 +688,28 @@ namespace valsatro
                 case 2157618379: return "JOBUILT";
                 case 3486509883: return "MAMMOTH";
                 case 1723137093:
-                case 4174679674: return (p2) ? "ZIRCONIU" : "ZIRCONIUM";
+                case 4174679674: return (asTextLabel) ? "ZIRCONIU" : "ZIRCONIUM";
                 case 3385765638:
                 case 4154065143: return "SHITZU";
                 case 743478836:
                 case 2006142190:
-                case 2154536131: return (p2) ? "WESTERN" : "WESTERNMOTORCYCLE";
+                case 2154536131: return (asTextLabel) ? "WESTERN" : "WESTERNMOTORCYCLE";
                 case 11251904:
                 case 1147287684:
                 case 2166734073:
                 case 3025077634: return "NAGASAKI";
-                case 3660088182: return (p2) ? "PRINCIPL" : "PRINCIPE";
+                case 3660088182: return (asTextLabel) ? "PRINCIPL" : "PRINCIPE";
                 case 301427732: return "LCC";
                 case 448402357:
                 case 1131912276:
-                case 4108429845: return (p2) ? "" : "Ped";
+                case 4108429845: return (asTextLabel) ? "" : "Ped";
                 case 1127861609:
                 case 3061159916:
-                case 3894672200: return (p2) ? "" : "TriCycles";
+                case 3894672200: return (asTextLabel) ? "" : "TriCycles";
                 case 330661258:
                 case 1123216662:
                 case 1581459400: return "ENUS";
-                case 884422927: return (p2) ? "EMPEROR" : "EMPORER";
+                case 884422927: return (asTextLabel) ? "EMPEROR" : "EMPORER";
                 case 3005245074: return "VULCAR";
                 default: break;
             }
@@ -723,8 +723,8 @@ namespace valsatro
             if (modelHash == 117401876) return "ALBANY";
             if (modelHash == 2891838741) return "PEGASSI";
             if (modelHash == 2997294755) return "DINKA";
-            if (modelHash == 4152024626) return (p2) ? "DEWBAUCH" : "DEWBAUCHEE";
-            if (modelHash == 408192225) return (p2) ? "GROTTI" : "Grotti_2";
+            if (modelHash == 4152024626) return (asTextLabel) ? "DEWBAUCH" : "DEWBAUCHEE";
+            if (modelHash == 408192225) return (asTextLabel) ? "GROTTI" : "Grotti_2";
             if (modelHash == 486987393) return "ENUS";
             if (modelHash == 767087018) return "ALBANY";
             if (modelHash == 1836027715) return "DINKA";
@@ -732,17 +732,17 @@ namespace valsatro
             if (modelHash == 1836027715) return "DINKA";
             if (modelHash == 3089165662 || modelHash == 3449006043) return "VAPID";
             if (modelHash == 1373123368) return "VULCAR";
-            if (modelHash == 75131841 || modelHash == 3863274624 || modelHash == 3057713523) return (p2) ? "BENEFAC" : "BENEFACTOR";
+            if (modelHash == 75131841 || modelHash == 3863274624 || modelHash == 3057713523) return (asTextLabel) ? "BENEFAC" : "BENEFACTOR";
             if (modelHash == 841808271) return "DECLASSE";
-            if (modelHash == 1078682497) return (p2) ? "LAMPADA" : "LAMPADATI";
-            if (modelHash == 1011753235) return (p2) ? "INVERTO" : "Invetero";
+            if (modelHash == 1078682497) return (asTextLabel) ? "LAMPADA" : "LAMPADATI";
+            if (modelHash == 1011753235) return (asTextLabel) ? "INVERTO" : "Invetero";
             if (modelHash == 4135840458) return "LCC";
             if (modelHash == 1265391242) return "SHITZU";
-            if (modelHash == 3205927392) return (p2) ? "LAMPADA" : "LAMPADATI";
+            if (modelHash == 3205927392) return (asTextLabel) ? "LAMPADA" : "LAMPADATI";
             if (modelHash == 3705788919) return "BRAVADO";
             if (modelHash == 729783779) return "VAPID";
             if (modelHash == 3188613414) return "DINKA";
-            if (modelHash == 3663206819) return (p2) ? "DEWBAUCH" : "DEWBAUCHEE";
+            if (modelHash == 3663206819) return (asTextLabel) ? "DEWBAUCH" : "DEWBAUCHEE";
             else return "";
         }
     }

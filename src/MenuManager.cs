@@ -419,8 +419,8 @@ namespace valsatro
                                 Function.Call(Hash.TOGGLE_VEHICLE_MOD, _vehicle, 18, false);
                                 turboMenu.RefreshControls();
                             };
-                            Button hid = new Button("Turbo Tuning");
-                            hid.OnPress += (sender1, e1) =>
+                            Button turbo = new Button("Turbo Tuning");
+                            turbo.OnPress += (sender1, e1) =>
                             {
                                 Function.Call(Hash.TOGGLE_VEHICLE_MOD, _vehicle, 18, true);
                                 turboMenu.RefreshControls();
@@ -429,7 +429,7 @@ namespace valsatro
 
                             if (Function.Call<bool>(Hash.IS_TOGGLE_MOD_ON, _vehicle, 18))
                             {
-                                hid.AddModIcons();
+                                turbo.AddModIcons();
                             }
                             else
                             {
@@ -441,7 +441,7 @@ namespace valsatro
 
 
                             turboMenu.AddMenuItem(none);
-                            turboMenu.AddMenuItem(hid);
+                            turboMenu.AddMenuItem(turbo);
                         };
 
 
@@ -486,7 +486,7 @@ namespace valsatro
                     if ((this._vehicle.Model.IsBike && wheelTypeEnum == VehicleWheelType.BikeWheels) || (!this._vehicle.Model.IsBike && wheelTypeEnum != VehicleWheelType.BikeWheels))
                     {
                         Button wheelTypeSubMenu = new Button(GameHelper.SpaceAfterCaps(wheelVal));
-                        wheelTypeSubMenu.OnPress += (tt, NH) =>
+                        wheelTypeSubMenu.OnPress += (t, e1) =>
                         {
 
 
@@ -498,7 +498,7 @@ namespace valsatro
                             ModShopSlotMenu wheelTypeSelectMenu = new ModShopSlotMenu(_vehicle, (int)VehicleMod.FrontWheels, GameHelper.SpaceAfterCaps(wheelVal));
                             wheelTypeSelectMenu.originalWheelType = originalWheelType;
 
-                            wheelTypeSelectMenu.OnSelect += (B, C) =>
+                            wheelTypeSelectMenu.OnSelect += (b, c) =>
                             {
 
                                 // Choosing a wheel makes this type the one to keep, so closing the
@@ -508,7 +508,7 @@ namespace valsatro
                                 wheelTypeSelectMenu.originalWheelType = originalWheelType;
                             };
 
-                            wheelTypeSelectMenu.OnMenuClose += (w, T) =>
+                            wheelTypeSelectMenu.OnMenuClose += (w, r) =>
                             {
                                 // Runs on every close: reverts a type only browsed to the last
                                 // type chosen, so browsing a type with no pick leaves the car
@@ -585,7 +585,7 @@ namespace valsatro
 
                             // Highlighting previews the colour on the car; only buttons whose
                             // UserData holds an int are colour items, so the divider is skipped.
-                            wheelsColorMenu.OnMenuHighlightItem += (ww, e324) =>
+                            wheelsColorMenu.OnMenuHighlightItem += (h, a) =>
 {
     if (wheelsColorMenu.GetSelectedMenuItem().UserData is int)
     {

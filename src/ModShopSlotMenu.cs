@@ -57,28 +57,28 @@ namespace valsatro
 
             // One camera pose per mod slot, indexed by slot number; every slot not set below falls
             // back to the spoiler view. Slot indices 32 and above would fall outside this array.
-            Transform[] transformSにおけるMOD = new Transform[32];
-            for (int s = 0; s < transformSにおけるMOD.Length; s++)
+            Transform[] modSlotCameraViews = new Transform[32];
+            for (int s = 0; s < modSlotCameraViews.Length; s++)
             {
-                transformSにおけるMOD[s] = Spoiler;
+                modSlotCameraViews[s] = Spoiler;
             }
-            transformSにおけるMOD[0] = FrontBumper;
-            transformSにおけるMOD[1] = BackBumper;
-            transformSにおけるMOD[2] = Exhaust;
-            transformSにおけるMOD[3] = LeftWing;
-            transformSにおけるMOD[4] = Exhaust;
-            transformSにおけるMOD[5] = Spoiler;
-            transformSにおけるMOD[6] = Spoiler;
-            transformSにおけるMOD[7] = Spoiler;
-            transformSにおけるMOD[8] = Spoiler;
-            transformSにおけるMOD[9] = Spoiler;
-            transformSにおけるMOD[10] = Spoiler;
+            modSlotCameraViews[0] = FrontBumper;
+            modSlotCameraViews[1] = BackBumper;
+            modSlotCameraViews[2] = Exhaust;
+            modSlotCameraViews[3] = LeftWing;
+            modSlotCameraViews[4] = Exhaust;
+            modSlotCameraViews[5] = Spoiler;
+            modSlotCameraViews[6] = Spoiler;
+            modSlotCameraViews[7] = Spoiler;
+            modSlotCameraViews[8] = Spoiler;
+            modSlotCameraViews[9] = Spoiler;
+            modSlotCameraViews[10] = Spoiler;
             // Slots 23 and 24 get their own views; 23 is also handled as the wheel slot elsewhere
             // in this menu.
-            transformSにおけるMOD[23] = InsideCamera;
-            transformSにおけるMOD[24] = RightHeadlight;
+            modSlotCameraViews[23] = InsideCamera;
+            modSlotCameraViews[24] = RightHeadlight;
 
-            AnimatedCameraScript.TransitionToPoint(transformSにおけるMOD[slotIndex], 500);
+            AnimatedCameraScript.TransitionToPoint(modSlotCameraViews[slotIndex], 500);
             AnimatedCameraScript.CameraShake(CameraShake.Hand, 1.0f);
         }
 

@@ -208,11 +208,11 @@ namespace valsatro.GUI
 
 			if (mCustomThemeEnabled) color = mThemeColor;
 
-			int drawx = 0;
+			int drawY = 0;
 			// 71 is the title bar height; items start below it.
-			if (TitleText != "") drawx += 71;
+			if (TitleText != "") drawY += 71;
 
-			int titleendingy = drawx;
+			int titleendingy = drawY;
 
 			// Past the 12th item the list scrolls up by the heights of items 12 to SelectionIndex
 			// - 1, keeping the selection in view.
@@ -221,25 +221,25 @@ namespace valsatro.GUI
 				mOverflowAmount = SelectionIndex - 12;
 				for (int i = 12; i < SelectionIndex; i++)
 				{
-					drawx -= mMenuItems[i].GetItemHeight();
+					drawY -= mMenuItems[i].GetItemHeight();
 				}
 			}
 
 			for (int i = 0; i < mMenuItems.Count; i++)
 			{
-				// Items scrolled above the title area are skipped but still advance drawx.
-				if (drawx < titleendingy - 4)
+				// Items scrolled above the title area are skipped but still advance drawY.
+				if (drawY < titleendingy - 4)
 				{
-					drawx += mMenuItems[i].GetItemHeight();
+					drawY += mMenuItems[i].GetItemHeight();
 				}
 				else
 				{
 					// Stops drawing below 500 pixels so long lists do not run off screen.
-					if (drawx > 500) break;
+					if (drawY > 500) break;
 					var selected = i == SelectionIndex;
 					if (!WindowEnabled) selected = false;
-					mMenuItems[i].RenderItem(this, 0, drawx, color, selected);
-					drawx += mMenuItems[i].GetItemHeight();
+					mMenuItems[i].RenderItem(this, 0, drawY, color, selected);
+					drawY += mMenuItems[i].GetItemHeight();
 				}
 			}
 
@@ -258,11 +258,11 @@ namespace valsatro.GUI
 					GTANative.DrawSpriteCentered(TitleOverlay, new Point(WindowPosition.X + (Width / 2), WindowPosition.Y + 35), new Size(Width, 71), 0f, Color.FromArgb(150, 255, 255, 255));
 			}
 
-			// Scroll arrows are placed at drawx, just below the last item drawn.
+			// Scroll arrows are placed at drawY, just below the last item drawn.
 			if (GetUsableMenuItemCount() > 12)
 			{
-				GTANative.DrawRectangle(new RectangleF(WindowPosition.X, WindowPosition.Y + drawx, Width, 32), Color.FromArgb(170, 0, 0, 0));
-				GTANative.DrawSpriteCentered(new SpriteDefinition("commonmenu", "shop_arrows_upanddown"), new PointF(WindowPosition.X + Width / 2f, WindowPosition.Y + drawx + 16), new SizeF(32, 32), 0, Color.White);
+				GTANative.DrawRectangle(new RectangleF(WindowPosition.X, WindowPosition.Y + drawY, Width, 32), Color.FromArgb(170, 0, 0, 0));
+				GTANative.DrawSpriteCentered(new SpriteDefinition("commonmenu", "shop_arrows_upanddown"), new PointF(WindowPosition.X + Width / 2f, WindowPosition.Y + drawY + 16), new SizeF(32, 32), 0, Color.White);
 			}
 
 			Update();
@@ -321,12 +321,12 @@ namespace valsatro.GUI
 
 		int GetUsableMenuItemCount()
 		{
-			int last = 0;
+			int count = 0;
 			foreach (var m in mMenuItems)
 			{
-				if (!(m.IsSkipped())) last++;
+				if (!(m.IsSkipped())) count++;
 			}
-			return last;
+			return count;
 		}
 
 		public virtual void NavigateUp()

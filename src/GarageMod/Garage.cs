@@ -195,14 +195,14 @@ namespace valsatro.GarageMod
                             {
                                 var Handle = SpawnedVehicles[i].Handle;
 
-                                string liveryIndicator = "MPCarHUD";
+                                string brandLogoDictionary = "MPCarHUD";
                                 string vehicleBrand = LORLAVONative.GetVehicleBrand((uint)Handle.Model.Hash, false);
-                                string vehicleBrandX2 = LORLAVONative.GetVehicleBrand((uint)Handle.Model.Hash, true);
+                                string vehicleBrandLabel = LORLAVONative.GetVehicleBrand((uint)Handle.Model.Hash, true);
                                 VehicleStats Stats = LORLAVONative.GetVehicleStats(Handle);
                                 mStatScaleforms[i].CallFunction("SET_VEHICLE_INFOR_AND_STATS",
                                     LORLAVONative.GetVehicleInGameName(Handle),
-                                    LORLAVONative.GetGXTString(vehicleBrandX2, false),
-                                    liveryIndicator,
+                                    LORLAVONative.GetGXTString(vehicleBrandLabel, false),
+                                    brandLogoDictionary,
                                     vehicleBrand,
                                     LORLAVONative.GetGXTString("FMMC_VEHST_0", false),
                                     LORLAVONative.GetGXTString("FMMC_VEHST_1", false),

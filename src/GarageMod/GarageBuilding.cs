@@ -197,7 +197,7 @@ namespace valsatro.GarageMod
             }
 
             foreach (var g in Garages) { g.Update(mManager); }
-            bool isPlayerInGarage = Garage.IsPlayerInMarker(Layout_Outside.EnterGaragePoint.Position, 4.0f);
+            bool isPlayerAtEntrance = Garage.IsPlayerInMarker(Layout_Outside.EnterGaragePoint.Position, 4.0f);
 
             bool isPlayerInForSaleSign = Garage.IsPlayerInMarker(Layout_Outside.ForSaleSignTransform.Position, 4.0f);
             if (isPlayerInForSaleSign == true)
@@ -219,7 +219,7 @@ namespace valsatro.GarageMod
 
                                 m.CustomThemeColor = Color.White;
                                 m.BlockPlayerInputEntirely = true;
-                                m.OnMenuHighlightItem += new EventHandler(delegate(Object param0, EventArgs param1) {
+                                m.OnMenuHighlightItem += new EventHandler(delegate(Object sender, EventArgs args) {
                                     // Moving the highlight clears the pending confirmation, so a
                                     // purchase needs two presses on the same garage with no move
                                     // in between.
@@ -228,7 +228,7 @@ namespace valsatro.GarageMod
                                     m.RefreshControls();
                                 });
 
-                                m.OnCreateMenuItems += new EventHandler(delegate(Object param0, EventArgs param1)
+                                m.OnCreateMenuItems += new EventHandler(delegate(Object sender, EventArgs args)
                                 {
                                     m.AddMenuItem(new valsatro.GUI.Devider("Buy Garage"));
 
@@ -289,7 +289,7 @@ namespace valsatro.GarageMod
                                     m.AddMenuInfo(errorMessage);
                                 });
 
-                                m.OnMenuClose += new EventHandler(delegate(Object param0, EventArgs param1)
+                                m.OnMenuClose += new EventHandler(delegate(Object sender, EventArgs args)
                                 {
                                     AnimatedCameraScript.DisableCamera();
                                 });
@@ -319,14 +319,14 @@ namespace valsatro.GarageMod
                 if (LORLAVONative.IsWantedLevelStarsFlashing() == false)
                 {
                     wantedFlashing = false;
-                    if (isPlayerInGarage == true){
+                    if (isPlayerAtEntrance == true){
                         LORLAVONative.ShowHelp("Lose the cops.");
                     }
                 }
             }
 
             //If we don't have another menu open...
-            if (isPlayerInGarage == true && mManager.MenuList.Count == 0){
+            if (isPlayerAtEntrance == true && mManager.MenuList.Count == 0){
                 if (wantedFlashing == true && AtLeastOneGaragePurchased == true) {
                     LORLAVONative.ShowHelp("Press ~INPUT_CONTEXT~ to enter Garage");
                 }
@@ -336,14 +336,14 @@ namespace valsatro.GarageMod
             {
                 // On foot: pick a garage, fade out, move the player to the shared spawn point,
                 // then stream the scene and spawn the stored cars before fading back in.
-                if (isPlayerInGarage == true && Game.Player.Character.IsInVehicle() == false && LORLAVONative.IsControlActionJustPressed(GTA.Control.Talk) == true && wantedFlashing == true && AtLeastOneGaragePurchased == true)
+                if (isPlayerAtEntrance == true && Game.Player.Character.IsInVehicle() == false && LORLAVONative.IsControlActionJustPressed(GTA.Control.Talk) == true && wantedFlashing == true && AtLeastOneGaragePurchased == true)
                 {
                     SinglePlayerGarageSelectGarageMenu m = new SinglePlayerGarageSelectGarageMenu(this, true);
-                    m.OnMenuClose += new EventHandler(delegate(Object param0, EventArgs param1) {
+                    m.OnMenuClose += new EventHandler(delegate(Object sender, EventArgs args) {
                         AnimatedCameraScript.DisableCamera();
                     });
 
-                    m.OnSelect += new EventHandler(delegate(Object param0, EventArgs param1)
+                    m.OnSelect += new EventHandler(delegate(Object sender, EventArgs args)
                     {
                         LoadInteriors();
 
@@ -368,12 +368,12 @@ namespace valsatro.GarageMod
                 {
                     // In a vehicle: the car is stored only if the chosen garage has room. A full
                     // garage keeps the menu open and shows a message.
-                    if (isPlayerInGarage == true && Game.Player.Character.IsInVehicle() == true && LORLAVONative.IsControlActionJustPressed(GTA.Control.Talk) == true)
+                    if (isPlayerAtEntrance == true && Game.Player.Character.IsInVehicle() == true && LORLAVONative.IsControlActionJustPressed(GTA.Control.Talk) == true)
                     {
                         if (wantedFlashing == true && AtLeastOneGaragePurchased == true)
                         {
                             SinglePlayerGarageSelectGarageMenu m = new SinglePlayerGarageSelectGarageMenu(this, true);
-                            m.OnSelect += new EventHandler(delegate(Object param0, EventArgs param1)
+                            m.OnSelect += new EventHandler(delegate(Object sender, EventArgs args)
                             {
                                 LoadInteriors();
 
@@ -429,39 +429,39 @@ namespace valsatro.GarageMod
         /// Each folder under the building's folder is loaded as one garage; the layout files come
         /// from the building's folder or fall back to the defaults built here.
         /// </summary>
-        public static GarageBuilding Load(String s)
+        public static GarageBuilding Load(String buildingDir)
         {
-            GarageBuilding newGarage = new GarageBuilding();
-            newGarage.SavePath = s;
+            GarageBuilding newBuilding = new GarageBuilding();
+            newBuilding.SavePath = buildingDir;
 
-            GarageLayout dummy = new GarageLayout();
+            GarageLayout defaultInside = new GarageLayout();
             // The default inside layout is two rows of five slots, 5 units apart, with headings of
             // −60 and +60; slot indexes run 0–4 then 5–9.
             for (int i = 0; i < 5; i++)
             {
-                dummy.VehicleSlots.Add(new GarageSlot(){
+                defaultInside.VehicleSlots.Add(new GarageSlot(){
                     Location = new Transform(new Vector3(223.4f, -1001 + (i * 5.0f), -100.0f), new Vector3(0, 0, -60)),
                     SlotIndex = i
                 });
             }
             for (int i = 0; i < 5; i++)
             {
-                dummy.VehicleSlots.Add(new GarageSlot(){
+                defaultInside.VehicleSlots.Add(new GarageSlot(){
                     Location = new Transform(new Vector3(232.7f, -1001 + (i * 5.0f), -100.0f), new Vector3(0, 0, 60)),
                     SlotIndex = 5+i
                 });
             }
 
-            GarageOutsideLayout dummyOut = new GarageOutsideLayout();
-            newGarage.Layout_Inside = GameHelper.LoadClassFromFile<GarageLayout>(s + "/layout.xml", dummy);
-            newGarage.Layout_Outside = GameHelper.LoadClassFromFile<GarageOutsideLayout>(s + "/layout_outside.xml", dummyOut);
+            GarageOutsideLayout defaultOutside = new GarageOutsideLayout();
+            newBuilding.Layout_Inside = GameHelper.LoadClassFromFile<GarageLayout>(buildingDir + "/layout.xml", defaultInside);
+            newBuilding.Layout_Outside = GameHelper.LoadClassFromFile<GarageOutsideLayout>(buildingDir + "/layout_outside.xml", defaultOutside);
 
-            String[] directories = Directory.GetDirectories(s);
+            String[] directories = Directory.GetDirectories(buildingDir);
             foreach (var t in directories)
             {
-                newGarage.Garages.Add(Garage.Load(t, newGarage.Layout_Inside, newGarage.Layout_Outside));
+                newBuilding.Garages.Add(Garage.Load(t, newBuilding.Layout_Inside, newBuilding.Layout_Outside));
             }
-            return newGarage;
+            return newBuilding;
         }
     }
 }

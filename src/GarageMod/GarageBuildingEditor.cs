@@ -137,19 +137,19 @@ namespace valsatro.GarageMod
             AddMenuItem(priceRangeButton);
 
             AddMenuItem(new Devider("Purchased Cutscene Part 1"));
-            Slider cutscene1Speed = new Slider("Cutscene Length");
-            cutscene1Speed.MinValue = 1f;
-            cutscene1Speed.MaxValue = 30f;
-            cutscene1Speed.IncrementValue = 0.1f;
-            cutscene1Speed.ShowValue = true;
-            cutscene1Speed.Value = _building.Layout_Outside.PurhaseGarageCutscene1Length;
-            cutscene1Speed.ValueChanged += (a, b) =>
+            Slider cutscene1Length = new Slider("Cutscene Length");
+            cutscene1Length.MinValue = 1f;
+            cutscene1Length.MaxValue = 30f;
+            cutscene1Length.IncrementValue = 0.1f;
+            cutscene1Length.ShowValue = true;
+            cutscene1Length.Value = _building.Layout_Outside.PurhaseGarageCutscene1Length;
+            cutscene1Length.ValueChanged += (a, b) =>
             {
                 // Stored rounded to two places, so the saved length can differ slightly from the
                 // raw slider value.
-                _building.Layout_Outside.PurhaseGarageCutscene1Length = LORLAVOMath.RoundToPlaces(cutscene1Speed.Value, 2);
+                _building.Layout_Outside.PurhaseGarageCutscene1Length = LORLAVOMath.RoundToPlaces(cutscene1Length.Value, 2);
             };
-            AddMenuItem(cutscene1Speed);
+            AddMenuItem(cutscene1Length);
             AddMenuItem(cutscene1AddNodeButton);
             AddMenuItem(cutscene1RemoveNodeButton);
 
@@ -157,15 +157,15 @@ namespace valsatro.GarageMod
             {
                 // Copy of the loop index; the lambda would otherwise capture i, which equals Count
                 // after the loop ends.
-                int b = i;
+                int pointIndex = i;
                 Button PointButton = new Button("Camera Point " + i);
                 PointButton.OnPress += (a, c) =>
                 {
                     ChooseCameraAngleMenu angleMenu = new ChooseCameraAngleMenu(LORLAVONative.GetGameplayCameraTransform());
                     angleMenu.OnMenuClose += (d, e) =>
                     {
-                        _building.Layout_Outside.PurchaseGarageCutscenePoints1[b].Position = angleMenu.CameraTransform.Position;
-                        _building.Layout_Outside.PurchaseGarageCutscenePoints1[b].Rotation = angleMenu.CameraTransform.Rotation;
+                        _building.Layout_Outside.PurchaseGarageCutscenePoints1[pointIndex].Position = angleMenu.CameraTransform.Position;
+                        _building.Layout_Outside.PurchaseGarageCutscenePoints1[pointIndex].Rotation = angleMenu.CameraTransform.Rotation;
                     };
                     AddMenu(angleMenu);
                 };
@@ -264,7 +264,7 @@ namespace valsatro.GarageMod
             Slider slider_yRot = CreateCoordSlider("Rotation Y", _transform.Rotation.Y, 1f);
             Slider slider_zRot = CreateCoordSlider("Rotation Z", _transform.Rotation.Z, 1f);
 
-            Button teleportToPlayerButton = new Button("Teleport to Transform");
+            Button teleportToTransformButton = new Button("Teleport to Transform");
 
             setToPlayerButton.OnPress += (a, b) =>
             {
@@ -273,7 +273,7 @@ namespace valsatro.GarageMod
                 _transform.Position = Game.Player.Character.Position + new Vector3(0f, 0f, -1f);
                 _transform.Rotation = Game.Player.Character.Rotation;
             };
-            teleportToPlayerButton.OnPress += (a, b) =>
+            teleportToTransformButton.OnPress += (a, b) =>
             {
                 Game.Player.Character.Position = _transform.Position;
             };
@@ -315,7 +315,7 @@ namespace valsatro.GarageMod
             AddMenuItem(slider_zRot);
 
             AddMenuItem(new Devider("Helpers"));
-            AddMenuItem(teleportToPlayerButton);
+            AddMenuItem(teleportToTransformButton);
         }
     }
 }

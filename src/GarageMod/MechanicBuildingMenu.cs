@@ -89,11 +89,11 @@ namespace valsatro.GarageMod
                 if (b.AtLeastOneGaragePurchased == true)
                 {
                     valsatro.GUI.Button t = new valsatro.GUI.Button(b.FriendlyName);
-                    t.OnPress += new EventHandler(delegate(Object param0, EventArgs param1)
+                    t.OnPress += new EventHandler(delegate(Object sender, EventArgs args)
                     {
                         SinglePlayerGarageSelectGarageMenu gMenu = new SinglePlayerGarageSelectGarageMenu(b, false);
                         this.AddMenu(gMenu);
-                        gMenu.OnSelect += new EventHandler(delegate(Object param0_, EventArgs param1_)
+                        gMenu.OnSelect += new EventHandler(delegate(Object menuSender, EventArgs menuArgs)
                         {
                             {
                                 MechanicVehicleMenu carMenu = new MechanicVehicleMenu(b.Garages[gMenu.SelectedGarageIndex]);
@@ -149,7 +149,7 @@ namespace valsatro.GarageMod
 
             this.AddMenuItem(new valsatro.GUI.Devider("Other"));
             valsatro.GUI.Button returnVehicles = new valsatro.GUI.Button("Return all Vehicles");
-            returnVehicles.OnPress += new EventHandler(delegate(Object param0, EventArgs param1)
+            returnVehicles.OnPress += new EventHandler(delegate(Object sender, EventArgs args)
             {
                 SinglePlayerGarageScript.ReturnAllVehicles();
             });
@@ -158,7 +158,7 @@ namespace valsatro.GarageMod
             valsatro.GUI.Button spgEditor = new valsatro.GUI.Button("SPG Editor");
             valsatro.GUI.Button editExistingGarage = new valsatro.GUI.Button("Edit Building");
 
-            editExistingGarage.OnPress += new EventHandler(delegate(Object param0, EventArgs param1)
+            editExistingGarage.OnPress += new EventHandler(delegate(Object sender, EventArgs args)
             {
                 valsatro.GUI.BaseMenu selectGarageMenu = new valsatro.GUI.BaseMenu();
                 selectGarageMenu.OnCreateMenuItems += new EventHandler(delegate(Object c, EventArgs e)
@@ -177,7 +177,7 @@ namespace valsatro.GarageMod
                 this.AddMenu(selectGarageMenu);
             });
 
-            spgEditor.OnPress += new EventHandler(delegate(Object param0, EventArgs param1)
+            spgEditor.OnPress += new EventHandler(delegate(Object sender, EventArgs args)
             {
                 valsatro.GUI.BaseMenu editorMenu = new valsatro.GUI.BaseMenu();
                 editorMenu.TitleText = "Building Editor";
@@ -195,7 +195,7 @@ namespace valsatro.GarageMod
 
             valsatro.GUI.TickBox netNotifications = new valsatro.GUI.TickBox("Net Notifications");
             netNotifications.IsChecked = ScriptSettings.Instance.GetBoolean("use_net_notifications");
-            netNotifications.OnPress += new EventHandler(delegate(Object param0, EventArgs param1)
+            netNotifications.OnPress += new EventHandler(delegate(Object sender, EventArgs args)
             {
                 ScriptSettings.Instance.SetBoolean("use_net_notifications", netNotifications.IsChecked);
                 // Queued notifications are cleared whenever the setting changes, so messages from

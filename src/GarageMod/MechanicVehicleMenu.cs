@@ -42,17 +42,17 @@ namespace valsatro.GarageMod
             {
                 if (_garage.VehicleSaves[i] != null)
                 {
-                    Button minfoBut = new Button(LORLAVONative.GetGXTString(((VehicleHash)_garage.VehicleSaves[i].VehicleHash).ToString(), true));
-                    minfoBut.Text += " [" + _garage.VehicleSaves[i].NumberPlate.Replace(" ", "") + "]";
+                    Button vehicleButton = new Button(LORLAVONative.GetGXTString(((VehicleHash)_garage.VehicleSaves[i].VehicleHash).ToString(), true));
+                    vehicleButton.Text += " [" + _garage.VehicleSaves[i].NumberPlate.Replace(" ", "") + "]";
 
                     if (_garage.SpawnedVehicles[i] != null && _garage.SpawnedVehicles[i].State ==  GarageSpawnedVehicleState.Active)
                     {
                         // A vehicle already out cannot be chosen; its press handler only sets the
                         // error text.
-                        minfoBut.Enabled = false;
-                        minfoBut.Text += " (Active)";
+                        vehicleButton.Enabled = false;
+                        vehicleButton.Text += " (Active)";
                         int c = i;
-                        minfoBut.OnPress += (a, b) =>
+                        vehicleButton.OnPress += (a, b) =>
                         {
                             VehicleSaveIndex = c;
                             errorMessage = "Vehicle is too close.";
@@ -62,13 +62,13 @@ namespace valsatro.GarageMod
                     else
                     {
                         int c = i;
-                        minfoBut.OnPress += (a, b) =>
+                        vehicleButton.OnPress += (a, b) =>
                         {
                             VehicleSaveIndex = c;
                         };
                     }
 
-                    this.AddMenuItem(minfoBut);
+                    this.AddMenuItem(vehicleButton);
                 }
             }
 
