@@ -110,8 +110,7 @@ namespace valsatro
 			const string chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
 			// Each position draws independently, so characters may repeat; length 0 returns an
 			// empty string.
-			var result = new string(Enumerable.Repeat(chars, length).Select(s => s[rand.Next(s.Length)]).ToArray());
-			return result;
+			return new string(Enumerable.Repeat(chars, length).Select(s => s[rand.Next(s.Length)]).ToArray());
 		}
 
 		public static T GetRandomEnum<T>()
@@ -196,10 +195,9 @@ namespace valsatro
 			else
 			{
 				if(!saveOnFallback) UI.Notify("Couldn't load file: " + path + "doesn't exist");
-				T obj = fallback;
 				// Writes the fallback so the next load finds a file.
 				if (saveOnFallback) GameHelper.SaveClassToFile(fallback, path);
-				return obj;
+				return fallback;
 			}
 		}
 	}

@@ -180,7 +180,7 @@ namespace valsatro
         /// </summary>
         public static float GetControlFloat(int control)
         {
-            return (((float)Function.Call<int>(Hash.GET_CONTROL_VALUE, 0, control) - 127.0f) / 127);
+            return ((Function.Call<int>(Hash.GET_CONTROL_VALUE, 0, control) - 127.0f) / 127);
         }
 
         /// <summary>
@@ -233,7 +233,7 @@ namespace valsatro
             if (alignToFloor)
                 position = GetGroundFromCoord(position);
 
-            return Function.Call<int>(Hash.ADD_DECAL, decalID, position.X, position.Y, position.Z, 0f, 0f, -1 * 1f, 0, 1f, 0f, scale.X, scale.Y, (color.R / 255f), (color.G / 255f), (color.B / 255f), (color.A / 255f), (float)seconds, persistant, 0, 0);
+            return Function.Call<int>(Hash.ADD_DECAL, decalID, position.X, position.Y, position.Z, 0f, 0f, -1f, 0, 1f, 0f, scale.X, scale.Y, (color.R / 255f), (color.G / 255f), (color.B / 255f), (color.A / 255f), seconds, persistant, 0, 0);
         }
         public static void RequestTextureDictionary(string dict)
         {
@@ -277,7 +277,7 @@ namespace valsatro
             {
                 Function.Call(Hash.GET_MODEL_DIMENSIONS, hash, &minX, &minY, &minZ, &maxX, &maxY, &maxZ);
             }
-            return (new Vector3(Math.Abs(minX) + Math.Abs(maxX), Math.Abs(minY) + Math.Abs(maxY), Math.Abs(minZ) + Math.Abs(maxZ))) / 2f;
+            return new Vector3(Math.Abs(minX) + Math.Abs(maxX), Math.Abs(minY) + Math.Abs(maxY), Math.Abs(minZ) + Math.Abs(maxZ)) / 2f;
         }
 
         /// <summary>
@@ -456,7 +456,7 @@ namespace valsatro
 
             for (int i = 0; i < splitString.Length; i++)
             {
-                Function.Call(Hash.ADD_TEXT_COMPONENT_SUBSTRING_PLAYER_NAME, Text.Substring((i) * 99, splitString[i].Length));
+                Function.Call(Hash.ADD_TEXT_COMPONENT_SUBSTRING_PLAYER_NAME, Text.Substring(i * 99, splitString[i].Length));
             }
         }
         public static string LongStringGXT { get { return "jamyfafi"; } }
@@ -715,34 +715,32 @@ namespace valsatro
             }
             // The switch is tested first, so any hash it already lists returns its switch result
             // before reaching these checks.
-            var modelHash = vehicleHash;
-
-            if (modelHash == 3945366167) return "BF";
-            if (modelHash == 92612664) return "CANIS";
-            if (modelHash == 1488164764) return "BRAVADO";
-            if (modelHash == 117401876) return "ALBANY";
-            if (modelHash == 2891838741) return "PEGASSI";
-            if (modelHash == 2997294755) return "DINKA";
-            if (modelHash == 4152024626) return (asTextLabel) ? "DEWBAUCH" : "DEWBAUCHEE";
-            if (modelHash == 408192225) return (asTextLabel) ? "GROTTI" : "Grotti_2";
-            if (modelHash == 486987393) return "ENUS";
-            if (modelHash == 767087018) return "ALBANY";
-            if (modelHash == 1836027715) return "DINKA";
-            if (modelHash == 743478836) return "DINKA";
-            if (modelHash == 1836027715) return "DINKA";
-            if (modelHash == 3089165662 || modelHash == 3449006043) return "VAPID";
-            if (modelHash == 1373123368) return "VULCAR";
-            if (modelHash == 75131841 || modelHash == 3863274624 || modelHash == 3057713523) return (asTextLabel) ? "BENEFAC" : "BENEFACTOR";
-            if (modelHash == 841808271) return "DECLASSE";
-            if (modelHash == 1078682497) return (asTextLabel) ? "LAMPADA" : "LAMPADATI";
-            if (modelHash == 1011753235) return (asTextLabel) ? "INVERTO" : "Invetero";
-            if (modelHash == 4135840458) return "LCC";
-            if (modelHash == 1265391242) return "SHITZU";
-            if (modelHash == 3205927392) return (asTextLabel) ? "LAMPADA" : "LAMPADATI";
-            if (modelHash == 3705788919) return "BRAVADO";
-            if (modelHash == 729783779) return "VAPID";
-            if (modelHash == 3188613414) return "DINKA";
-            if (modelHash == 3663206819) return (asTextLabel) ? "DEWBAUCH" : "DEWBAUCHEE";
+            if (vehicleHash == 3945366167) return "BF";
+            if (vehicleHash == 92612664) return "CANIS";
+            if (vehicleHash == 1488164764) return "BRAVADO";
+            if (vehicleHash == 117401876) return "ALBANY";
+            if (vehicleHash == 2891838741) return "PEGASSI";
+            if (vehicleHash == 2997294755) return "DINKA";
+            if (vehicleHash == 4152024626) return (asTextLabel) ? "DEWBAUCH" : "DEWBAUCHEE";
+            if (vehicleHash == 408192225) return (asTextLabel) ? "GROTTI" : "Grotti_2";
+            if (vehicleHash == 486987393) return "ENUS";
+            if (vehicleHash == 767087018) return "ALBANY";
+            if (vehicleHash == 1836027715) return "DINKA";
+            if (vehicleHash == 743478836) return "DINKA";
+            if (vehicleHash == 1836027715) return "DINKA";
+            if (vehicleHash == 3089165662 || vehicleHash == 3449006043) return "VAPID";
+            if (vehicleHash == 1373123368) return "VULCAR";
+            if (vehicleHash == 75131841 || vehicleHash == 3863274624 || vehicleHash == 3057713523) return (asTextLabel) ? "BENEFAC" : "BENEFACTOR";
+            if (vehicleHash == 841808271) return "DECLASSE";
+            if (vehicleHash == 1078682497) return (asTextLabel) ? "LAMPADA" : "LAMPADATI";
+            if (vehicleHash == 1011753235) return (asTextLabel) ? "INVERTO" : "Invetero";
+            if (vehicleHash == 4135840458) return "LCC";
+            if (vehicleHash == 1265391242) return "SHITZU";
+            if (vehicleHash == 3205927392) return (asTextLabel) ? "LAMPADA" : "LAMPADATI";
+            if (vehicleHash == 3705788919) return "BRAVADO";
+            if (vehicleHash == 729783779) return "VAPID";
+            if (vehicleHash == 3188613414) return "DINKA";
+            if (vehicleHash == 3663206819) return (asTextLabel) ? "DEWBAUCH" : "DEWBAUCHEE";
             else return "";
         }
     }

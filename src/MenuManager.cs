@@ -39,11 +39,11 @@ namespace valsatro
             this.BlockPlayerInputEntirely = true;
 
             // Loads the MOD_MNU text block the mod slot menus use for their labels.
-            Function.Call(Hash.REQUEST_ADDITIONAL_TEXT, new InputArgument[] { "MOD_MNU" });
+            Function.Call(Hash.REQUEST_ADDITIONAL_TEXT, "MOD_MNU");
 
             // Mod kit 0 has to be set before any mod slot is read or changed; GET_NUM_VEHICLE_MODS
             // and the toggle mods below depend on it.
-            Function.Call(Hash.SET_VEHICLE_MOD_KIT, new InputArgument[] { _vehicle, 0 });
+            Function.Call(Hash.SET_VEHICLE_MOD_KIT, _vehicle, 0);
 
             
             // Stored before the shop camera is enabled, so OnClose can put back what the player

@@ -2,7 +2,6 @@ using GTA;
 using GTA.Math;
 using System;
 using System.Linq;
-using valsatro;
 using GTA.Native;
 using System.Xml.Serialization;
 

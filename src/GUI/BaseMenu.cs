@@ -272,7 +272,7 @@ namespace valsatro.GUI
 
 		public void UpdateSetSelectedItem()
 		{
-			for (int i = 0; i < (mMenuItems.Count); i++)
+			for (int i = 0; i < mMenuItems.Count; i++)
 			{
 				// A pending selection is consumed once; if the control is not in the list, it is
 				// dropped anyway.
@@ -293,7 +293,7 @@ namespace valsatro.GUI
 		{
 			BlockInput();
 
-			for (int i = 0; i < (mMenuItems.Count); i++)
+			for (int i = 0; i < mMenuItems.Count; i++)
 			{
 				if (!mMenuItems[i].IsSkipped() && mMenuItems[i].WasMousePressed)
 				{
@@ -324,7 +324,7 @@ namespace valsatro.GUI
 			int count = 0;
 			foreach (var m in mMenuItems)
 			{
-				if (!(m.IsSkipped())) count++;
+				if (!m.IsSkipped()) count++;
 			}
 			return count;
 		}
@@ -355,7 +355,7 @@ namespace valsatro.GUI
 				SelectionIndex++;
 				if (SelectionIndex > mMenuItems.Count - 1)
 				{
-					SelectionIndex = (0);
+					SelectionIndex = 0;
 				}
 			} while (mMenuItems[SelectionIndex].IsSkipped());
 			PlayNavigateSound();

@@ -20,7 +20,7 @@ namespace valsatro.GUI
 
         void OnTick(object sender, EventArgs e)
         {
-            for (int i = 0; i < (int)0xFF; i++)
+            for (int i = 0; i < 0xFF; i++)
             {
                 // A control value of 127 is treated as neutral; any other value counts as held.
                 var state = Function.Call<int>(Hash.GET_CONTROL_VALUE, 0, i) - 127;

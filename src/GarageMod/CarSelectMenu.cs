@@ -61,7 +61,7 @@ namespace valsatro.GarageMod
 				if (_garage.VehicleSaves[i] == null) { control.Text = "Empty"; control.Enabled = false; }
 				else
 				{
-					control.Text = LORLAVONative.GetGXTString(((GTA.Native.VehicleHash)(_garage.VehicleSaves[i].VehicleHash)).ToString(), false);
+					control.Text = LORLAVONative.GetGXTString(((GTA.Native.VehicleHash)_garage.VehicleSaves[i].VehicleHash).ToString(), false);
 					control.Text = control.Text + " [" + _garage.VehicleSaves[i].NumberPlate.Replace(" ", "") + "]";
 					// Unlike MenuChange, this assumes SpawnedVehicles[i] is non-null for every
 					// stored vehicle.

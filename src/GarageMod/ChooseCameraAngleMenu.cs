@@ -82,9 +82,9 @@ namespace valsatro.GarageMod
             float pitch = m_Camera.Rotation.X * deg2rad;
 
             Vector3 forwardVec = new Vector3(
-                (float)(Math.Cos((double)yaw) * Math.Cos((double)pitch)),
-                (float)(Math.Sin((double)yaw) * Math.Cos((double)pitch)),
-                (float)Math.Sin((double)pitch));
+                (float)(Math.Cos(yaw) * Math.Cos(pitch)),
+                (float)(Math.Sin(yaw) * Math.Cos(pitch)),
+                (float)Math.Sin(pitch));
 
             // Without the 90 degree offset this points to the camera's right; pitch is zero so
             // strafing stays level.
@@ -92,9 +92,9 @@ namespace valsatro.GarageMod
             pitch = 0 * deg2rad;
 
             Vector3 leftVec = new Vector3(
-                (float)(Math.Cos((double)yaw) * Math.Cos((double)pitch)),
-                (float)(Math.Sin((double)yaw) * Math.Cos((double)pitch)),
-                (float)Math.Sin((double)pitch));
+                (float)(Math.Cos(yaw) * Math.Cos(pitch)),
+                (float)(Math.Sin(yaw) * Math.Cos(pitch)),
+                (float)Math.Sin(pitch));
 
             // Yaw 0 and pitch 90 give (0, 0, 1), a fixed world-up vector.
             yaw = 0 * deg2rad;
@@ -102,9 +102,9 @@ namespace valsatro.GarageMod
 
 
             Vector3 upVec = new Vector3(
-               (float)(Math.Cos((double)yaw) * Math.Cos((double)pitch)),
-               (float)(Math.Sin((double)yaw) * Math.Cos((double)pitch)),
-               (float)Math.Sin((double)pitch));
+               (float)(Math.Cos(yaw) * Math.Cos(pitch)),
+               (float)(Math.Sin(yaw) * Math.Cos(pitch)),
+               (float)Math.Sin(pitch));
 
             
 

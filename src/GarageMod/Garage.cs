@@ -169,7 +169,7 @@ namespace valsatro.GarageMod
         public void UpdateGarageRadio()
         {
             // Gives the garage emitter the same station as the name returned for index 1.
-            Function.Call(Hash.SET_EMITTER_RADIO_STATION, new InputArgument[] { "SE_MP_GARAGE_L_RADIO", Function.Call<string>(Hash.GET_RADIO_STATION_NAME, new InputArgument[] { 1 }) });
+            Function.Call(Hash.SET_EMITTER_RADIO_STATION, "SE_MP_GARAGE_L_RADIO", Function.Call<string>(Hash.GET_RADIO_STATION_NAME, 1));
         }
 
         /// <summary>
@@ -348,9 +348,9 @@ namespace valsatro.GarageMod
             // Clears a 30 unit radius around the inside spawn before deleting the tracked parked
             // cars; Active cars that were driven out stay.
             Function.Call(Hash.CLEAR_AREA,
-                                (float)Layout_Inside.PlayerSpawnGarage.Position.X,
-                                (float)Layout_Inside.PlayerSpawnGarage.Position.Y,
-                                (float)Layout_Inside.PlayerSpawnGarage.Position.Z,
+                                Layout_Inside.PlayerSpawnGarage.Position.X,
+                                Layout_Inside.PlayerSpawnGarage.Position.Y,
+                                Layout_Inside.PlayerSpawnGarage.Position.Z,
                                 30f, true, false, false, false);
             for (int i = 0; i < Layout_Inside.VehicleSlots.Count; i++)
             {
@@ -383,9 +383,9 @@ namespace valsatro.GarageMod
                 // Clears a 0.5 unit radius around the slot so a leftover entity does not block the
                 // new car.
                 Function.Call(Hash.CLEAR_AREA,
-                                (float)gs.Location.Position.X,
-                                (float)gs.Location.Position.Y,
-                                (float)gs.Location.Position.Z,
+                                gs.Location.Position.X,
+                                gs.Location.Position.Y,
+                                gs.Location.Position.Z,
                                 0.5f, true, false, false, false);
 
                 if (VehicleSaves[i] != null)
@@ -506,7 +506,7 @@ namespace valsatro.GarageMod
             {
                 // File names use three digits, so slot 7 reads "vehicle_007.xml"; slots without a
                 // file stay null.
-                string fn = garageDir + "/vehicle_" + (i).ToString("D3") + ".xml";
+                string fn = garageDir + "/vehicle_" + i.ToString("D3") + ".xml";
                 if (File.Exists(fn))
                 {
                     g.VehicleSaves[i] = GameHelper.LoadClassFromFile<SavedVehicle>(fn, null, false);
@@ -543,7 +543,7 @@ namespace valsatro.GarageMod
             {
                 // Empty slots delete their old file, so a removed car does not come back on the
                 // next load.
-                string fn = SaveDirPath + "/vehicle_" + (i).ToString("D3") + ".xml";
+                string fn = SaveDirPath + "/vehicle_" + i.ToString("D3") + ".xml";
                 if (VehicleSaves[i] != null)
                 {
                     GameHelper.SaveClassToFile<SavedVehicle>(VehicleSaves[i], fn);

@@ -420,7 +420,7 @@ namespace valsatro.GarageMod
                 Layout_Outside.EnterGaragePoint.Position,
                 LORLAVONative.GetHUDColor(HudColour.OBJECTIVE_ROUTE),
                 6.0f,
-                ((float)Math.Sin((double)Game.GameTime / 500.0) + 1.0f) / 2.0f * 0.1f
+                ((float)Math.Sin(Game.GameTime / 500.0) + 1.0f) / 2.0f * 0.1f
             );
             isPlayerInBuildingRangePrevious = isPlayerInBuildingRange;
         }

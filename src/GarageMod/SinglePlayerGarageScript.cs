@@ -121,10 +121,7 @@ namespace valsatro.GarageMod
         }
         void Init()
         {
-            string[] s = Directory.GetDirectories(SPModSaveDir);
-
-
-            foreach (string directory in s)
+            foreach (string directory in Directory.GetDirectories(SPModSaveDir))
             {
                 Buildings.Add(GarageBuilding.Load(directory));
             }

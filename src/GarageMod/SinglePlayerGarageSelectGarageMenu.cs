@@ -29,7 +29,7 @@ namespace valsatro.GarageMod
                 AnimatedCameraScript.TransitionToPoint(building.Layout_Outside.SelectGarageCameraView, 500);
             }
 
-            vehicleList = new BaseMenu(); ;
+            vehicleList = new BaseMenu();
 
             vehicleList.OnCreateMenuItems += (object sender, EventArgs e) =>
             {
