@@ -51,7 +51,7 @@ namespace valsatro.GUI
 
         public static float MeasureText(string Text, float scale, GTAFont font)
         {
-            Function.Call(Hash._SET_TEXT_ENTRY_FOR_WIDTH, "jamyfafi");
+            Function.Call(Hash._SET_TEXT_ENTRY_FOR_WIDTH, LORLAVONative.LongStringGXT);
             LORLAVONative.PushBigString(Text);
             Function.Call(Hash.SET_TEXT_FONT, (int)font);
             Function.Call(Hash.SET_TEXT_SCALE, 1f, scale);
@@ -89,7 +89,7 @@ namespace valsatro.GUI
                 Function.Call(Hash.SET_TEXT_RIGHT_JUSTIFY, true);
             }
 
-            Function.Call(Hash._SET_TEXT_ENTRY, "jamyfafi");
+            Function.Call(Hash._SET_TEXT_ENTRY, LORLAVONative.LongStringGXT);
 
             LORLAVONative.PushBigString(Text);
 
