@@ -497,8 +497,8 @@ namespace valsatro
 
         /// <summary>
         /// Maps a vehicle model hash to a maker name: its text label with asTextLabel, otherwise the
-        /// name of its logo texture, where the two differ. Hashes not matched by the switch fall through to the checks below, and the
-        /// result is an empty string when nothing matches.
+        /// name of its logo texture, where the two differ. Hashes not matched by the switch fall
+        /// through to the checks below, and the result is an empty string when nothing matches.
         /// </summary>
         public static string GetVehicleBrand(uint vehicleHash, bool asTextLabel = false)
         {
